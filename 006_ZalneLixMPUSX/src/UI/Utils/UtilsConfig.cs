@@ -1,0 +1,129 @@
+using System;
+
+using System.Configuration;
+using ZalneLix.MPUS.X.Engine;
+
+using System.Xml;
+using System.Xml.Serialization;
+using System.IO;
+using DotNetNuke.Entities;
+using DotNetNuke.Entities.Modules;
+using ZalneLix.MPUS.X.UI.Utils;
+
+
+namespace ZalneLix.MPUS.X.UI.Utils
+{
+	public abstract class UtilsConfig
+	{
+
+		#region Shared/Static Configuration Methods
+
+        /// <summary>
+        /// Reports whether the modules list in web.config registers an entry named DNNMembershipX.
+        /// The file is opened with ReadWrite sharing so that reading does not block other writers.
+        /// </summary>
+        public static Boolean CheckMPUSEnabled ()
+		{
+			string fname = DotNetNuke.Common.Globals.ApplicationMapPath + "\\web.config";
+
+			System.Xml.XmlDocument doc= new System.Xml.XmlDocument();
+
+			FileStream fileStreamSourceVersion = new FileStream(fname,System.IO.FileMode.Open,System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
+			try
+			{
+				bool ret = false;
+				doc.Load(fileStreamSourceVersion); 
+
+				if (doc.SelectSingleNode("//configuration/system.webServer/modules/add[@name='DNNMembershipX']") != null)
+					ret = true;
+				return ret;
+			}
+			finally
+			{
+				fileStreamSourceVersion.Close();
+				fileStreamSourceVersion.Dispose();
+			} 
+
+		}
+
+        public static Boolean CheckMPUSSSOEnabled()
+        {
+            string fname = DotNetNuke.Common.Globals.ApplicationMapPath + "\\web.config";
+
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+
+            FileStream fileStreamSourceVersion = new FileStream(fname, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
+            try
+            {
+                bool ret = false;
+                doc.Load(fileStreamSourceVersion);
+
+                var node = doc.SelectSingleNode("//configuration/system.webServer/modules/add[@name='MPUSX']");
+                // Enabled only when the registered type name contains "SSO"; a missing type
+                // attribute throws.
+                if (node != null) ret = node.Attributes["type"].Value.Contains("SSO");
+                return ret;
+            }
+            finally
+            {
+                fileStreamSourceVersion.Close();
+                fileStreamSourceVersion.Dispose();
+            }
+
+        }
+
+        public static bool CheckLinkClickEnabled()
+        {
+            string fname = DotNetNuke.Common.Globals.ApplicationMapPath + "\\web.config";
+
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+
+            FileStream fileStreamSourceVersion = new FileStream(fname, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
+            try
+            {
+                bool ret = false;
+                doc.Load(fileStreamSourceVersion);
+
+                // Looks up the handler by its registered name, then checks whether its type names
+                // this module's handler.
+                var node = doc.SelectSingleNode("//configuration/system.webServer/handlers/" + string.Format("add[@name='{0}']", Consts._c_ZalneLix_LC_Handler_Name));
+                if (node != null) ret = node.Attributes["type"].Value.Contains(Consts._c_ZalneLix_LC_Handler_Type_MPUSX);
+                return ret;
+            }
+            finally
+            {
+                fileStreamSourceVersion.Close();
+                fileStreamSourceVersion.Dispose();
+            }
+
+        }
+
+
+        /// <summary>
+        /// The object passed in is used only to pick the type; a new instance is returned. The
+        /// reader is not closed if Deserialize throws.
+        /// </summary>
+        public static object Deserialize(string file, object o)
+	    {
+	        XmlSerializer serializador = new XmlSerializer(o.GetType());
+	        var archivo = File.OpenText(file);
+	        o = serializador.Deserialize(archivo);
+	        archivo.Close();
+	        return o;
+	    }
+
+		public static void Serialize(string file, object o)
+		{
+			XmlSerializer serializador = new XmlSerializer(o.GetType());
+			// CreateText overwrites any existing file.
+			StreamWriter archivo = File.CreateText(file);
+			serializador.Serialize(archivo, o);
+			archivo.Flush();
+			archivo.Close();
+		}
+
+		#endregion
+
+
+	}
+}
