@@ -302,16 +302,16 @@ namespace ZalneLix.MPUS.X.Engine
 		#endregion
 
 		#region ZalneLix_MPUS_X_RoleInSharedAreaSet
-		public override void RoleInSharedAreaSet(string RoleName, int PortalId, int SharedRole, int RoleId, int SharedUsersRole, int SharedAreaId)
+		public override void RoleInSharedAreaSet(string RoleName, int PortalId, int SharedRole, int RoleId, int SharedUsersRole)
 		{
-			SqlHelper.ExecuteNonQuery(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_RoleInSharedAreaSet", RoleName, PortalId, SharedRole, RoleId, SharedUsersRole, SharedAreaId);
+			SqlHelper.ExecuteNonQuery(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_RoleInSharedAreaSet", RoleName, PortalId, SharedRole, RoleId, SharedUsersRole);
 		}
 		#endregion
 
 		#region ZalneLix_MPUS_X_RoleInSharedAreaGet
-		public override IDataReader RoleInSharedAreaGet(int PortalID, int SharedAreaId)
+		public override IDataReader RoleInSharedAreaGet(int PortalID)
 		{
-			return SqlHelper.ExecuteReader(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_RoleInSharedAreaGet", PortalID, SharedAreaId);
+			return SqlHelper.ExecuteReader(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_RoleInSharedAreaGet", PortalID);
 		}
 		#endregion
 
@@ -323,16 +323,16 @@ namespace ZalneLix.MPUS.X.Engine
 		#endregion
 
 		#region ZalneLix_MPUS_X_RoleInSharedAreaUpdate
-		public override void RoleInSharedAreaUpdate(string RoleName, int PortalId, int SharedRole, int RoleId, int SharedUsersRole, int shareAreaId)
+		public override void RoleInSharedAreaUpdate(string RoleName, int PortalId, int SharedRole, int RoleId, int SharedUsersRole)
 		{
-			SqlHelper.ExecuteNonQuery(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_RoleInSharedAreaUpdate", RoleName, PortalId, SharedRole, RoleId, SharedUsersRole, shareAreaId);
+			SqlHelper.ExecuteNonQuery(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_RoleInSharedAreaUpdate", RoleName, PortalId, SharedRole, RoleId, SharedUsersRole);
 		}
 		#endregion
 
 		#region ZalneLix_MPUS_X_RoleInSharedAreaRemove
-		public override void RoleInSharedAreaRemove(int RoleID, int sharedAreaId)
+		public override void RoleInSharedAreaRemove(int RoleID)
 		{
-			SqlHelper.ExecuteNonQuery(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_RoleInSharedAreaRemove", RoleID, sharedAreaId);
+			SqlHelper.ExecuteNonQuery(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_RoleInSharedAreaRemove", RoleID);
 		}
 		#endregion
 
@@ -351,51 +351,51 @@ namespace ZalneLix.MPUS.X.Engine
 		#endregion
 
 		#region ZalneLix_MPUS_X_GroupInSharedArea_Add
-		public override void GroupInSharedArea_Add(string groupName, int portalID, int groupId, int sharedGroup, int sharedAreaId)
+		public override void GroupInSharedArea_Add(string groupName, int portalID, int groupId, int sharedGroup)
 		{
-			SqlHelper.ExecuteNonQuery(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_GroupInSharedArea_Add", groupName, portalID, groupId, sharedGroup, sharedAreaId);
+			SqlHelper.ExecuteNonQuery(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_GroupInSharedArea_Add", groupName, portalID, groupId, sharedGroup);
 		}
 		#endregion
 
 		#region ZalneLix_MPUS_X_GroupInSharedArea_Set
-		public override void GroupInSharedArea_Set(string groupName, int portalID, int groupId, int sharedGroup, int sharedAreaId)
+		public override void GroupInSharedArea_Set(string groupName, int portalID, int groupId, int sharedGroup)
 		{
-			SqlHelper.ExecuteNonQuery(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_GroupInSharedArea_Set", groupName, portalID, groupId, sharedGroup, sharedAreaId);
+			SqlHelper.ExecuteNonQuery(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_GroupInSharedArea_Set", groupName, portalID, groupId, sharedGroup);
 		}
 		#endregion
 
 		#region ZalneLix_MPUS_X_GroupInSharedArea_Get
-		public override IDataReader GroupInSharedArea_Get(int portalID, int sharedAreaId)
+		public override IDataReader GroupInSharedArea_Get(int portalID)
 		{
-			return SqlHelper.ExecuteReader(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_GroupInSharedArea_Get", portalID, sharedAreaId);
+			return SqlHelper.ExecuteReader(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_GroupInSharedArea_Get", portalID);
 		}
 		#endregion
 
 		#region ZalneLix_MPUS_X_GroupInSharedArea_Delete
-		public override void GroupInSharedArea_Delete(int portalID, int sharedAreaId)
+		public override void GroupInSharedArea_Delete(int portalID)
 		{
-			SqlHelper.ExecuteNonQuery(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_GroupInSharedArea_Delete", portalID, sharedAreaId);
+			SqlHelper.ExecuteNonQuery(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_GroupInSharedArea_Delete", portalID);
 		}
 		#endregion
 
 		#region ZalneLix_MPUS_X_GroupInSharedArea_DeleteByGroup
-		public override void GroupInSharedArea_DeleteByGroup(int groupID, int sharedAreaId)
+		public override void GroupInSharedArea_DeleteByGroup(int groupID)
 		{
-			SqlHelper.ExecuteNonQuery(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_GroupInSharedArea_DeleteByGroup", groupID, sharedAreaId);
+			SqlHelper.ExecuteNonQuery(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_GroupInSharedArea_DeleteByGroup", groupID);
 		}
 		#endregion
 
 		#region ZalneLix_MPUS_X_GroupInSharedArea_GetByGroup
-		public override IDataReader GroupInSharedArea_GetByGroup(int groupID, int sharedAreaId)
+		public override IDataReader GroupInSharedArea_GetByGroup(int groupID)
 		{
-			return SqlHelper.ExecuteReader(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_GroupInSharedArea_GetByGroup", groupID, sharedAreaId);
+			return SqlHelper.ExecuteReader(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_GroupInSharedArea_GetByGroup", groupID);
 		}
 		#endregion
 
 		#region ZalneLix_MPUS_X_RoleInSharedArea_GetByRole
-		public override IDataReader RoleInSharedArea_GetByRole(int roleID, int sharedAreaId)
+		public override IDataReader RoleInSharedArea_GetByRole(int roleID)
 		{
-			return SqlHelper.ExecuteReader(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_RoleInSharedAreaGetByID", roleID, sharedAreaId);
+			return SqlHelper.ExecuteReader(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_RoleInSharedAreaGetByID", roleID);
 		}
 		#endregion
 

@@ -5,7 +5,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.Web;
 using DotNetNuke.Common.Utilities;
-using ZalneLix.MPUS.X.Object.PageControls;
 using System;
 using System.Data;
 using DotNetNuke.Common;

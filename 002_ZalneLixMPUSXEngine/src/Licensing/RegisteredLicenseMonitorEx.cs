@@ -9,7 +9,6 @@ using System.Threading;
 using System.Reflection;
 using System.Globalization;
 using System.Web;
-using ZalneLix.MPUS.X.Object.APIManagers;
 using DotNetNuke.Services.Exceptions;
 using ZalneLix.Fusion.LS.Client;
 
@@ -68,7 +67,7 @@ namespace ZalneLix.MPUS.X.Engine.Licensing
                     else
                     {
                         // Read from DB
-                        foreach (var item in controller.GetAll())
+                        foreach (ZalneLix_MPUSX_LicenseDomainsInfo item in controller.GetAll())
                         {
                             _domainsAll.AddEditDomain(item.DecryptedDomain.ToLower(), Convert.ToDateTime(item.DecryptedDomainLastCheck, new CultureInfo("en-US")), item.DecryptedDomainDomainStatus);
                         }
@@ -240,7 +239,7 @@ namespace ZalneLix.MPUS.X.Engine.Licensing
         {
             _domainsAll = new LicenseDomainsInfo();
             ZalneLix_MPUSX_LicenseDomainsController cPkg = new ZalneLix_MPUSX_LicenseDomainsController();
-            foreach (var item in cPkg.GetAll())
+            foreach (ZalneLix_MPUSX_LicenseDomainsInfo item in cPkg.GetAll())
             {
                 if ((DateTime.Now - Convert.ToDateTime(item.DecryptedDomainLastCheck, new CultureInfo("en-US"))).Days > 7)
                 {

@@ -1,10 +1,11 @@
 using System.IO;
 using System.Xml;
 using DotNetNuke.Common;
-using Utils = ZalneLix.MPUS.X.UI.Utils;
 
 namespace ZalneLix.MPUS.X.Config
 {
+    using Utils = ZalneLix.MPUS.X.UI.Utils;
+
     /// <summary>
     /// Edits the site's web.config so that request modules, providers and the link handler point
     /// either to the built-in implementation or to the replacement.

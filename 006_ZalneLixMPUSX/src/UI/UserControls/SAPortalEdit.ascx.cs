@@ -234,7 +234,7 @@ namespace ZalneLix.MPUS.X.UI.UserControls
 
             // The reader variable is reused, so the settings reader must be closed on both
             // branches above before this reassignment.
-            dr = Engine.Engine.Instance().RoleInSharedAreaGet(Orgi, SharedAreaID);
+            dr = Engine.Engine.Instance().RoleInSharedAreaGet(Orgi);
             while (dr.Read())
             {
                 int id = Convert.ToInt32(dr["RoleId"].ToString());
@@ -311,7 +311,7 @@ namespace ZalneLix.MPUS.X.UI.UserControls
 
             // Both branches of OryginalRoleShared end in the same duplication test, so its result
             // does not change what this method returns.
-            if (!Engine.Engine.Instance().OryginalRoleShared(xPortalId, xr.RoleName, SharedAreaID))
+            if (!Engine.Engine.Instance().OryginalRoleShared(xPortalId, xr.RoleName))
                 if (!Engine.Engine.Instance().CheckRoleNameDuplication(xPortalId, xr.RoleName))
                 {
                     dr.Close();
@@ -356,8 +356,7 @@ namespace ZalneLix.MPUS.X.UI.UserControls
             }
 
 
-            // When no shared area is in session, -1 is passed as the shared-area id.
-            bool result = Engine.Engine.Instance().CheckRoleShared(int.Parse(RoleID), Orgi, SharedAreaID);
+            bool result = Engine.Engine.Instance().CheckRoleShared(int.Parse(RoleID), Orgi);
 
             if (result)
             {
@@ -602,7 +601,7 @@ namespace ZalneLix.MPUS.X.UI.UserControls
 
             // Only roles listed for this portal in the current shared area are shown; ids that no
             // longer resolve to a role are skipped.
-            IDataReader dreader = Engine.Engine.Instance().RoleInSharedAreaGet(SS1Id, _SharedAreaip);
+            IDataReader dreader = Engine.Engine.Instance().RoleInSharedAreaGet(SS1Id);
 
             while (dreader.Read())
             {
@@ -675,7 +674,7 @@ namespace ZalneLix.MPUS.X.UI.UserControls
 
             ArrayList orgDTr = new ArrayList();
 
-            IDataReader dr = Engine.Engine.Instance().RoleInSharedAreaGet(SS1Id, _SharedAreaip);
+            IDataReader dr = Engine.Engine.Instance().RoleInSharedAreaGet(SS1Id);
 
             while (dr.Read())
             {

@@ -10,7 +10,6 @@ using DotNetNuke.Entities.Portals;
 using DotNetNuke.Services.Exceptions;
 using DotNetNuke.Services.Localization;
 
-using ZalneLix.MPUS.X.Object;
 using ZalneLix.MPUS.X.Engine;
 using ZalneLix.MPUS.X.Utils.Tree;
 using ZalneLix.MPUS.X.UI.Utils;
