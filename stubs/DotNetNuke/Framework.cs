@@ -2,14 +2,22 @@
 using System;
 using System.Collections;
 using System.Collections.Specialized;
+using System.Xml;
+using DotNetNuke.Data;
 
 namespace DotNetNuke.Framework
 {
     public static class Reflection
     {
+        /// <summary>
+        /// Builds the default provider of a provider section: type "namespace.name" in assembly
+        /// "assembly.name", where name is the section's defaultProvider.
+        /// </summary>
         public static object CreateObject(string objectProviderType, string objectNamespace, string objectAssemblyName)
         {
-            throw new NotImplementedException();
+            string name = Providers.ProviderConfiguration.GetProviderConfiguration(objectProviderType).DefaultProvider;
+            Type type = Type.GetType(objectNamespace + "." + name + ", " + objectAssemblyName + "." + name, true);
+            return Activator.CreateInstance(type);
         }
     }
 
@@ -24,6 +32,7 @@ namespace DotNetNuke.Framework
 
 namespace DotNetNuke.Framework.Providers
 {
+    /// <summary>A provider section of web.config's dotnetnuke group: data, members, roles, profiles.</summary>
     public class ProviderConfiguration
     {
         public string DefaultProvider { get; private set; }
@@ -31,7 +40,16 @@ namespace DotNetNuke.Framework.Providers
 
         public static ProviderConfiguration GetProviderConfiguration(string strProvider)
         {
-            throw new NotImplementedException();
+            XmlNode section = WebConfig.Document.SelectSingleNode("/configuration/dotnetnuke/" + strProvider);
+            var configuration = new ProviderConfiguration { DefaultProvider = section.Attributes["defaultProvider"].Value };
+            foreach (XmlNode add in section.SelectNodes("providers/add"))
+            {
+                var provider = new Provider { Name = add.Attributes["name"].Value, Type = add.Attributes["type"].Value };
+                foreach (XmlAttribute attribute in add.Attributes)
+                    provider.Attributes.Add(attribute.Name, attribute.Value);
+                configuration.Providers[provider.Name] = provider;
+            }
+            return configuration;
         }
     }
 

@@ -1,7 +1,11 @@
-// Stand-in for the DotNetNuke host (DNN cannot be had here): portals and their aliases.
+// Stand-in for the DotNetNuke host (DNN cannot be had here): portals and their aliases, read from
+// the host tables.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data;
+using System.Web;
+using DotNetNuke.Data;
 
 namespace DotNetNuke.Entities.Portals
 {
@@ -12,29 +16,65 @@ namespace DotNetNuke.Entities.Portals
 
     public class PortalController : IPortalController
     {
+        private const string PortalSql = "SELECT p.*, (SELECT count(*) FROM dbo.UserPortals up WHERE up.PortalId = p.PortalID) AS Users FROM dbo.Portals p";
+
+        private static PortalInfo FillPortal(DataRow row)
+        {
+            if (row == null)
+                return null;
+            return new PortalInfo
+            {
+                PortalID = (int)row["PortalID"],
+                PortalName = (string)row["PortalName"],
+                Description = row["Description"] as string,
+                DefaultLanguage = (string)row["DefaultLanguage"],
+                HomeDirectory = (string)row["HomeDirectory"],
+                Users = Convert.ToInt32(row["Users"])
+            };
+        }
+
         public static ArrayList GetPortalsByName(string nameToMatch, int pageIndex, int pageSize, ref int totalRecords)
         {
-            throw new NotImplementedException();
+            var portals = new ArrayList();
+            DataTable table = HostData.Table(PortalSql + " WHERE p.PortalName ILIKE @p0 ORDER BY p.PortalID", nameToMatch);
+            totalRecords = table.Rows.Count;
+            for (int i = pageIndex * pageSize; i < table.Rows.Count && i < (pageIndex + 1) * pageSize; i++)
+                portals.Add(FillPortal(table.Rows[i]));
+            return portals;
         }
 
         public static string GetPortalDefaultLanguage(int portalId)
         {
-            throw new NotImplementedException();
+            return (string)HostData.Scalar("SELECT DefaultLanguage FROM dbo.Portals WHERE PortalID = @p0", portalId);
         }
 
         public PortalInfo GetPortal(int portalId)
         {
-            throw new NotImplementedException();
+            return FillPortal(HostData.Row(PortalSql + " WHERE p.PortalID = @p0", portalId));
         }
 
+        /// <summary>Portals are held in one language here, so the culture does not narrow the lookup.</summary>
         public PortalInfo GetPortal(int portalId, string cultureCode)
         {
-            throw new NotImplementedException();
+            return GetPortal(portalId);
         }
 
+        /// <summary>The portal whose alias is the request's host and port, or null.</summary>
         public PortalSettings GetCurrentPortalSettings()
         {
-            throw new NotImplementedException();
+            HttpContext context = HttpContext.Current;
+            if (context == null)
+                return null;
+            var settings = context.Items["PortalSettings"] as PortalSettings;
+            if (settings == null)
+            {
+                PortalAliasInfo alias = PortalAliasController.GetPortalAliasInfo(context.Request.Url.Authority);
+                if (alias == null)
+                    return null;
+                settings = new PortalSettings { PortalId = alias.PortalID, PortalName = GetPortal(alias.PortalID).PortalName, PortalAlias = alias };
+                context.Items["PortalSettings"] = settings;
+            }
+            return settings;
         }
     }
 
@@ -100,24 +140,38 @@ namespace DotNetNuke.Entities.Portals
 
     public class PortalAliasController
     {
+        private const string AliasSql = "SELECT PortalAliasID, PortalID, HTTPAlias FROM dbo.PortalAlias";
+
         public static PortalAliasController Instance
         {
             get { return new PortalAliasController(); }
         }
 
+        private static List<PortalAliasInfo> Aliases(string where, params object[] args)
+        {
+            var aliases = new List<PortalAliasInfo>();
+            foreach (DataRow row in HostData.Table(AliasSql + where + " ORDER BY PortalAliasID", args).Rows)
+                aliases.Add(new PortalAliasInfo { PortalAliasID = (int)row["PortalAliasID"], PortalID = (int)row["PortalID"], HTTPAlias = (string)row["HTTPAlias"] });
+            return aliases;
+        }
+
         public static PortalAliasInfo GetPortalAliasInfo(string portalAlias)
         {
-            throw new NotImplementedException();
+            List<PortalAliasInfo> aliases = Aliases(" WHERE lower(HTTPAlias) = lower(@p0)", portalAlias);
+            return aliases.Count == 0 ? null : aliases[0];
         }
 
         public PortalAliasCollection GetPortalAliases()
         {
-            throw new NotImplementedException();
+            var collection = new PortalAliasCollection();
+            foreach (PortalAliasInfo alias in Aliases(""))
+                collection[alias.HTTPAlias] = alias;
+            return collection;
         }
 
         public IEnumerable<PortalAliasInfo> GetPortalAliasesByPortalId(int portalId)
         {
-            throw new NotImplementedException();
+            return Aliases(" WHERE PortalID = @p0", portalId);
         }
     }
 }

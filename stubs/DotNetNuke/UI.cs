@@ -1,10 +1,14 @@
 // Stand-in for the DotNetNuke host (DNN cannot be had here): module controls, skin messages,
-// localization, exceptions, personalization, host settings.
+// localization, exceptions, personalization.
 using System;
+using System.Collections;
 using System.IO;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using System.Xml;
+using DotNetNuke.Common;
+using DotNetNuke.Entities.Portals;
 
 namespace DotNetNuke.Entities.Modules
 {
@@ -17,37 +21,44 @@ namespace DotNetNuke.Entities.Modules
     {
         public ModuleInfo ModuleConfiguration { get; set; }
 
+        /// <summary>The current portal: the one whose alias the request came in on.</summary>
         public int PortalId
         {
-            get { throw new NotImplementedException(); }
+            get { return new PortalController().GetCurrentPortalSettings().PortalId; }
         }
 
+        /// <summary>The folder of the control's file, from the site's root, with a trailing '/'.</summary>
         public string ControlPath
         {
-            get { throw new NotImplementedException(); }
+            get { return VirtualPathUtility.ToAbsolute(VirtualPathUtility.GetDirectory(AppRelativeVirtualPath)); }
         }
 
+        /// <summary>The control's resources: App_LocalResources/&lt;file name&gt; in its folder (".resx" left off).</summary>
         public string LocalResourceFile
         {
-            get { throw new NotImplementedException(); }
+            get { return ControlPath + "App_LocalResources/" + Path.GetFileName(AppRelativeVirtualPath); }
         }
 
+        /// <summary>The host page showing the module's control that the manifest gives this key.</summary>
         public string EditUrl(string controlKey)
         {
-            throw new NotImplementedException();
+            return ResolveUrl("~/Default.aspx") + "?ctl=" + controlKey;
         }
 
         public string EditUrl(string keyName, string keyValue, string controlKey)
         {
-            throw new NotImplementedException();
+            return EditUrl(controlKey) + "&" + keyName + "=" + keyValue;
         }
     }
 
     public class UserModuleBase : PortalModuleBase
     {
+        /// <summary>The host keeps no portal settings here: each setting has its default.</summary>
+        private static readonly Hashtable DefaultSettings = new Hashtable { { "Security_RequireValidProfileAtLogin", false } };
+
         public static object GetSetting(int portalId, string settingKey)
         {
-            throw new NotImplementedException();
+            return DefaultSettings[settingKey];
         }
     }
 }
@@ -63,17 +74,6 @@ namespace DotNetNuke.Entities.Tabs
 {
     public class TabController
     {
-    }
-}
-
-namespace DotNetNuke.Entities.Host
-{
-    public static class Host
-    {
-        public static string GUID
-        {
-            get { throw new NotImplementedException(); }
-        }
     }
 }
 
@@ -97,9 +97,10 @@ namespace DotNetNuke.UI.Skins
 
     public static class Skin
     {
+        /// <summary>Shows the message above the module: the host page's ModuleMessages placeholder.</summary>
         public static void AddModuleMessage(Control control, string message, ModuleMessage.ModuleMessageType moduleMessageType)
         {
-            throw new NotImplementedException();
+            control.Page.FindControl("ModuleMessages").Controls.Add(new LiteralControl("<div class=\"ModuleMessage " + moduleMessageType + "\">" + message + "</div>"));
         }
     }
 }
@@ -132,25 +133,40 @@ namespace DotNetNuke.Services.Localization
             get { return "en-US"; }
         }
 
+        /// <summary>
+        /// The key's value in the resource file resourceFileRoot + ".resx" (a path from the site's
+        /// root); a key with no '.' is read as key + ".Text". Null when the key is not there.
+        /// </summary>
         public static string GetString(string key, string resourceFileRoot)
         {
-            throw new NotImplementedException();
+            if (key.IndexOf('.') == -1)
+                key += ".Text";
+            var resx = new XmlDocument();
+            resx.Load(Globals.ApplicationMapPath + resourceFileRoot + ".resx");
+            XmlNode value = resx.SelectSingleNode("/root/data[@name='" + key + "']/value");
+            return value == null ? null : value.InnerText;
         }
     }
 }
 
 namespace DotNetNuke.Services.Exceptions
 {
+    using DotNetNuke.UI.Skins;
+    using DotNetNuke.UI.Skins.Controls;
+
     public static class Exceptions
     {
+        /// <summary>Writes the exception to the server's error output.</summary>
         public static void LogException(Exception exc)
         {
-            throw new NotImplementedException();
+            Console.Error.WriteLine(exc);
         }
 
+        /// <summary>Shows the error above the module and logs it.</summary>
         public static void ProcessModuleLoadException(Control ctrl, Exception exc)
         {
-            throw new NotImplementedException();
+            Skin.AddModuleMessage(ctrl, exc.Message, ModuleMessage.ModuleMessageType.RedError);
+            LogException(exc);
         }
     }
 }
@@ -159,9 +175,9 @@ namespace DotNetNuke.Services.Personalization
 {
     public class PersonalizationController
     {
+        /// <summary>The host keeps no personalization here, so there is nothing to load.</summary>
         public void LoadProfile(HttpContext httpContext, int userId, int portalId)
         {
-            throw new NotImplementedException();
         }
     }
 }

@@ -24,8 +24,16 @@ namespace ZalneLix.MPUS.X.Tests
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
             File.WriteAllText(Path.Combine(dir, "web.config"), Config);
+            string mapPath = Globals.ApplicationMapPath;
             Globals.ApplicationMapPath = dir;
-            new WebConfigController().SaveConfig(isEnabled, isSSO, true, false);
+            try
+            {
+                new WebConfigController().SaveConfig(isEnabled, isSSO, true, false);
+            }
+            finally
+            {
+                Globals.ApplicationMapPath = mapPath;
+            }
             var doc = new XmlDocument();
             doc.Load(Path.Combine(dir, "web.config"));
             return doc;
