@@ -15,7 +15,8 @@ namespace ZalneLix.MPUS.X.MPUSObject
         private bool _UpdateSetting = true;
 
         /// <summary>
-        /// Reads the row itself; the caller keeps the reader and closes it.
+        /// Reads the row itself and closes the reader, which some callers never close; closing it
+        /// again afterwards is harmless.
         /// </summary>
         public XPortalSettings(IDataReader dr, int portalId)
         {
@@ -27,6 +28,7 @@ namespace ZalneLix.MPUS.X.MPUSObject
                 _ShareUserInRole = int.Parse(dr["ShareUserInRole"].ToString());
                 _UpdateSetting = false;
             }
+            dr.Close();
         }
 
         public int PortalID
