@@ -1,6 +1,11 @@
 using System;
 using System.Collections;
 using System.Data.SqlClient;
+using System.Globalization;
+using System.IO;
+using System.Web;
+using ZalneLix.Fusion.LS.Client;
+using ZalneLix.MPUS.X.Engine.Licensing;
 using ZalneLix.MPUS.X.Engine;
 using Xunit;
 using static ZalneLix.MPUS.X.Tests.Database;
@@ -147,6 +152,32 @@ namespace ZalneLix.MPUS.X.Tests
             {
                 data.ZalneLix_MPUS_X_Profiles_Triggers_DisableEnable();
             }
+        }
+
+        /// <summary>
+        /// Licence domains are kept encrypted; the licence monitor checks again a domain last
+        /// checked over seven days ago, and the licence server's refusal is what it keeps.
+        /// </summary>
+        [Fact]
+        public void LicenceDomainsAreKeptEncryptedAndCheckedAgainAfterAWeek()
+        {
+            string domain = Tag() + ".example";
+            var controller = new ZalneLix_MPUSX_LicenseDomainsController();
+            int id = controller.Add(new ZalneLix_MPUSX_LicenseDomainsInfo { EncryptInput = true, Domain = domain, DomainStatus = "Registered",
+                LastCheck = DateTime.Now.AddDays(-8).ToString(new CultureInfo("en-US")) });
+            Assert.NotEqual(domain, Scalar("SELECT Domain FROM dbo.ZalneLix_MPUS_X_LicenseDomains WHERE DomainLicId = @p0", id));
+            Assert.Equal(domain, controller.GetItem(id).DecryptedDomain);
+
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://" + domain + "/", ""), new HttpResponse(TextWriter.Null));
+            try
+            {
+                Assert.Equal(LicService.InstallationStatus.notfound, new RegisteredLicenseMonitorEx().RegisteredDomainsPairs[domain]);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+            }
+            Assert.Equal("notfound", controller.GetItem(id).DecryptedDomainDomainStatus);
         }
     }
 }
