@@ -9,7 +9,7 @@
         .GreenSuccess { color: #060; } .YellowWarning { color: #850; } .RedError { color: #a00; } .BlueInfo { color: #036; }
     </style>
 </head>
-<body>
+<body id="Body">
 <form id="Form" runat="server">
     <h1><asp:Literal ID="PortalName" runat="server" /></h1>
     <host:NamingPanel ID="dnn" runat="server">

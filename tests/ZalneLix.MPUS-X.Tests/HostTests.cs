@@ -24,6 +24,8 @@ namespace ZalneLix.MPUS.X.Tests
 
             Assert.Equal(HttpStatusCode.OK, browser.Status);
             Assert.Contains("<h1>" + portalName + "</h1>", page);
+            Assert.Contains("id=\"Module__ctlHome", page);
+            Assert.DoesNotContain("ModuleMessage RedError", page);
         }
 
         [Fact]
