@@ -146,7 +146,7 @@ namespace ZalneLix.MPUS.X.HttpModule.SSO
                                     {
                                         nextauth = "http://" + NextAlias + "/";
                                     }
-                                    nextauth = nextauth + "?mpusReturnurl=" + HttpUtility.UrlEncode(oRequest.QueryString["mpusReturnurl"]) + "&mpusEnd=" + "0" + "&mpusSID=" + oRequest.QueryString["mpusSID"] + "&mpusStartAlias=" + HttpUtility.UrlEncode(oRequest.QueryString["mpusStartAlias"]) + "&mpusCurrentAlias=" + HttpUtility.UrlEncode(NextAlias) + "&mpusStartAliasID=" + oRequest.QueryString["mpusStartAliasID"] + "&mpusCurrentAliasID=" + intNextAlias;
+                                    nextauth = nextauth + "?mpusReturnurl=" + HttpUtility.UrlEncode(oRequest.QueryString["mpusReturnurl"]) + "&mpusEnd=" + "0" + "&mpusSID=" + HttpUtility.UrlEncode(oRequest.QueryString["mpusSID"]) + "&mpusStartAlias=" + HttpUtility.UrlEncode(oRequest.QueryString["mpusStartAlias"]) + "&mpusCurrentAlias=" + HttpUtility.UrlEncode(NextAlias) + "&mpusStartAliasID=" + oRequest.QueryString["mpusStartAliasID"] + "&mpusCurrentAliasID=" + intNextAlias;
                                     Response.Redirect(nextauth, false);
                                 }
                             }
@@ -308,7 +308,7 @@ namespace ZalneLix.MPUS.X.HttpModule.SSO
                                     {
                                         next = "http://" + strNextAlias + "/";
                                     }
-                                    next = next + "?mpusReturnurl=" + HttpUtility.UrlEncode(oRequest.QueryString["returnurl"]) + "&mpusEnd=" + "0" + "&mpusSID=" + encryptedTicketRoles + "&mpusStartAlias=" + HttpUtility.UrlEncode(strCurrentAlias) + "&mpusCurrentAlias=" + HttpUtility.UrlEncode(strNextAlias) + "&mpusStartAliasID=" + intCurrentAlias.ToString() + "&mpusCurrentAliasID=" + intNextAlias.ToString();
+                                    next = next + "?mpusReturnurl=" + HttpUtility.UrlEncode(oRequest.QueryString["returnurl"]) + "&mpusEnd=" + "0" + "&mpusSID=" + HttpUtility.UrlEncode(encryptedTicketRoles) + "&mpusStartAlias=" + HttpUtility.UrlEncode(strCurrentAlias) + "&mpusCurrentAlias=" + HttpUtility.UrlEncode(strNextAlias) + "&mpusStartAliasID=" + intCurrentAlias.ToString() + "&mpusCurrentAliasID=" + intNextAlias.ToString();
                                     Response.Redirect(next, true);
                                 }
 

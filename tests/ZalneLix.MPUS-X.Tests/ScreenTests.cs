@@ -48,7 +48,7 @@ namespace ZalneLix.MPUS.X.Tests
             return portal;
         }
 
-        static int Area(string name)
+        internal static int Area(string name)
         {
             return (int)Site.Sql("INSERT INTO dbo.ZalneLix_MPUS_X_SharedAreas (Name, Comment) VALUES (@p0, '') RETURNING SharedAreaId", name);
         }
@@ -59,7 +59,7 @@ namespace ZalneLix.MPUS.X.Tests
         }
 
         /// <summary>A click that runs the callback: the form of the module's page posted back with the callback's id and parameter.</summary>
-        static string Callback(Browser browser, string callback, string parameter)
+        internal static string Callback(Browser browser, string callback, string parameter)
         {
             browser.Get("/");
             return browser.Post(("CallBackId", callback), ("CallBackParam", parameter));
@@ -74,7 +74,7 @@ namespace ZalneLix.MPUS.X.Tests
             return browser.Get(browser.Location);
         }
 
-        static void Assign(Browser browser, int area, int portal, bool sharePortalUser, bool shareSAUser)
+        internal static void Assign(Browser browser, int area, int portal, bool sharePortalUser, bool shareSAUser)
         {
             Wizard(browser, portal);
             var fields = new List<(string, string)> { ("Module$_ddlSharedAreas", area.ToString()), ("__EVENTTARGET", "Module$_cmdFinish") };
@@ -99,13 +99,13 @@ namespace ZalneLix.MPUS.X.Tests
         }
 
         /// <summary>
-        /// MPUS turned on through the Globals screen, standard mode, web.config backed up. The
-        /// restart the change of web.config starts may end the request that made it early.
+        /// MPUS turned on through the Globals screen, standard mode unless said, web.config backed
+        /// up. The restart the change of web.config starts may end the request that made it early.
         /// </summary>
-        internal static void EnableMPUS(Browser browser)
+        internal static void EnableMPUS(Browser browser, string mode = "Standard")
         {
             browser.Get("/");
-            browser.Post((G + "_rblConfiguration", "Standard"), (G + "_chkWebconfigBackup", "on"), (G + "_cmdEnableMPUS", "x"));
+            browser.Post((G + "_rblConfiguration", mode), (G + "_chkWebconfigBackup", "on"), (G + "_cmdEnableMPUS", "x"));
             Restarted(browser);
         }
 

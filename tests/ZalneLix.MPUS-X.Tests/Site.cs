@@ -55,6 +55,7 @@ namespace ZalneLix.MPUS.X.Tests
         public bool FollowRedirects;
         public HttpStatusCode Status;
         public string Location;
+        public WebHeaderCollection Headers;
         public string Page;
         public Uri Url;
 
@@ -105,6 +106,7 @@ namespace ZalneLix.MPUS.X.Tests
             {
                 Status = response.StatusCode;
                 Location = response.Headers["Location"];
+                Headers = response.Headers;
                 Url = response.ResponseUri;
                 Page = reader.ReadToEnd();
             }

@@ -59,8 +59,11 @@ namespace DotNetNuke.Framework
             }
         }
 
+        /// <summary>Signs the user in, unless a module has already done so and redirected the request.</summary>
         protected void cmdLogin_Click(object sender, EventArgs e)
         {
+            if (Response.RedirectLocation != null)
+                return;
             PortalSettings portal = new PortalController().GetCurrentPortalSettings();
             UserLoginStatus status = UserLoginStatus.LOGIN_FAILURE;
             UserInfo user = MembershipProvider.Instance().UserLogin(portal.PortalId, txtUsername.Text, txtPassword.Text, "", ref status);
@@ -80,7 +83,7 @@ namespace DotNetNuke.Framework
         protected override void OnLoad(EventArgs e)
         {
             FormsAuthentication.SignOut();
-            if (!Response.IsRequestBeingRedirected)
+            if (Response.RedirectLocation == null)
                 Response.Redirect("~/");
         }
     }
