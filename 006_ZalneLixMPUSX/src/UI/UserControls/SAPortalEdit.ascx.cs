@@ -599,8 +599,8 @@ namespace ZalneLix.MPUS.X.UI.UserControls
 
             ArrayList orgDT = new ArrayList();
 
-            // Only roles listed for this portal in the current shared area are shown; ids that no
-            // longer resolve to a role are skipped.
+            // Only roles recorded for this portal are shown; ids that no longer resolve to a role
+            // are skipped.
             IDataReader dreader = Engine.Engine.Instance().RoleInSharedAreaGet(SS1Id);
 
             while (dreader.Read())
