@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using DotNetNuke.Common;
 using DotNetNuke.Entities.Users;
-using Npgsql;
 using Xunit;
 
 namespace ZalneLix.MPUS.X.Tests
@@ -45,14 +44,7 @@ namespace ZalneLix.MPUS.X.Tests
 
         public static object Scalar(string sql, params object[] args)
         {
-            using (var connection = new NpgsqlConnection(ConnectionString))
-            {
-                connection.Open();
-                var command = new NpgsqlCommand(sql, connection);
-                for (int i = 0; i < args.Length; i++)
-                    command.Parameters.AddWithValue("p" + i, args[i]);
-                return command.ExecuteScalar();
-            }
+            return Site.Sql("mpusx_test", sql, args);
         }
 
         public static bool Has(string from, params object[] args)

@@ -10,7 +10,7 @@ namespace ZalneLix.MPUS.X.Tests
         static string SignIn(Browser browser, string user, string password)
         {
             browser.Get("/");
-            browser.Post(("dnn$Login_DNN$txtUsername", user), ("dnn$Login_DNN$txtPassword", password), ("dnn$Login_DNN$cmdLogin", "Sign in"));
+            browser.SignIn(user, password);
             return browser.Get("/");
         }
 

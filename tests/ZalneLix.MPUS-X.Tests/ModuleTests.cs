@@ -47,7 +47,7 @@ namespace ZalneLix.MPUS.X.Tests
         static void SignIn(Browser browser, string alias, string user, string password)
         {
             browser.Get(alias);
-            browser.Post(("dnn$Login_DNN$txtUsername", user), ("dnn$Login_DNN$txtPassword", password), ("dnn$Login_DNN$cmdLogin", "Sign in"));
+            browser.SignIn(user, password);
             Follow(browser);
         }
 
@@ -112,7 +112,7 @@ namespace ZalneLix.MPUS.X.Tests
             {
                 ScreenTests.EnableMPUS(browser);
                 Assert.Contains("mpus=/;", browser.Headers["Set-Cookie"]);
-                browser.Post(("dnn$Login_DNN$txtUsername", "bob"), ("dnn$Login_DNN$txtPassword", "bobpass"), ("dnn$Login_DNN$cmdLogin", "Sign in"));
+                browser.SignIn("bob", "bobpass");
                 Assert.Contains("Signed in as", browser.Get("/"));
 
                 // No host page answers this path: the module alone signs out.

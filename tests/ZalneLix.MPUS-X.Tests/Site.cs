@@ -31,7 +31,13 @@ namespace ZalneLix.MPUS.X.Tests
         /// <summary>Runs SQL on the site's database with the values as @p0, @p1 ...; returns the first value.</summary>
         public static object Sql(string sql, params object[] values)
         {
-            using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=5432;Database=mpusx;Username=mpusx;Password=mpusx"))
+            return Sql("mpusx", sql, values);
+        }
+
+        /// <summary>The same on another database of the local server.</summary>
+        public static object Sql(string database, string sql, object[] values)
+        {
+            using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=5432;Database=" + database + ";Username=mpusx;Password=mpusx"))
             using (var command = new NpgsqlCommand(sql, connection))
             {
                 connection.Open();
@@ -78,6 +84,12 @@ namespace ZalneLix.MPUS.X.Tests
             foreach (var field in fields)
                 form[field.Name] = field.Value;
             return Send(Url, string.Join("&", form.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value))));
+        }
+
+        /// <summary>Posts the host's sign-in box of the last page.</summary>
+        public string SignIn(string user, string password)
+        {
+            return Post(("dnn$Login_DNN$txtUsername", user), ("dnn$Login_DNN$txtPassword", password), ("dnn$Login_DNN$cmdLogin", "Sign in"));
         }
 
         private string Send(Uri url, string form)
