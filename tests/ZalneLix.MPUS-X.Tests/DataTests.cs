@@ -16,11 +16,6 @@ namespace ZalneLix.MPUS.X.Tests
     [Collection("Database")]
     public class DataTests
     {
-        static Engine.Engine E
-        {
-            get { return Engine.Engine.Instance(); }
-        }
-
         [Fact]
         public void InstanceIsTheSqlDataProviderOfTheDataSection()
         {

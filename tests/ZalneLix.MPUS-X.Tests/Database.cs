@@ -36,6 +36,12 @@ namespace ZalneLix.MPUS.X.Tests
             Globals.ApplicationMapPath = dir;
         }
 
+        /// <summary>The Engine, as the module reaches it.</summary>
+        public static Engine.Engine E
+        {
+            get { return Engine.Engine.Instance(); }
+        }
+
         /// <summary>A name no other test uses.</summary>
         public static string Tag()
         {

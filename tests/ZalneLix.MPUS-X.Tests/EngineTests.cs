@@ -12,11 +12,6 @@ namespace ZalneLix.MPUS.X.Tests
     [Collection("Database")]
     public class EngineTests
     {
-        static Engine.Engine E
-        {
-            get { return Engine.Engine.Instance(); }
-        }
-
         /// <summary>
         /// A portal joins an area whose first portal shares and takes everything (and gives it its
         /// Editors role) and whose second neither shares nor takes: SharePortalUser sends the
