@@ -11,20 +11,30 @@ using Xunit;
 
 namespace ZalneLix.MPUS.X.Tests
 {
-    /// <summary>The example, started once per test run with its README command: a fresh database and site.</summary>
-    public class Site
+    /// <summary>The example, started once per test run with its README command: a fresh database and site; stopped when the run ends.</summary>
+    public class Site : IDisposable
     {
         public static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
 
         public Site()
         {
-            var start = new ProcessStartInfo("bash", "-c \"bash example/start.sh 2>&1\"") { WorkingDirectory = Root, UseShellExecute = false, RedirectStandardOutput = true };
+            Start("");
+        }
+
+        public void Dispose()
+        {
+            Start("stop");
+        }
+
+        static void Start(string argument)
+        {
+            var start = new ProcessStartInfo("bash", "-c \"bash example/start.sh " + argument + " 2>&1\"") { WorkingDirectory = Root, UseShellExecute = false, RedirectStandardOutput = true };
             using (Process process = Process.Start(start))
             {
                 string output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
                 if (process.ExitCode != 0)
-                    throw new Exception("example/start.sh failed:\n" + output);
+                    throw new Exception("example/start.sh " + argument + " failed:\n" + output);
             }
         }
 
