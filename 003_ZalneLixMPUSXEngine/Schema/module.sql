@@ -564,11 +564,17 @@ CREATE FUNCTION dbo.ZalneLix_MPUS_X_ProfilesInSharedArea_ShareListProfiles_Remov
     DELETE FROM dbo.ProfilePropertyDefinition WHERE PortalID = p_portal AND PropertyDefinitionID IN (SELECT PropertyDefinitionID FROM dbo.ZalneLix_MPUS_X_ProfilesInSharedArea)
 $$;
 
--- A portal joining an area (or changing its flags) gives its profile list and takes the others'.
+CREATE FUNCTION dbo.ZalneLix_MPUS_X_Profiles_Triggers_Disabled() RETURNS boolean LANGUAGE sql STABLE AS $$
+    SELECT tgenabled = 'D' FROM pg_trigger WHERE tgrelid = 'dbo.ProfilePropertyDefinition'::regclass AND tgname = 'zalnelix_mpus_x_profiles'
+$$;
+
+-- A portal joining an area (or changing its flags) gives its profile list and takes the others',
+-- while profile list sharing is on.
 CREATE FUNCTION dbo.ZalneLix_MPUS_X_PortalAssignedSet(p_area integer, p_portal integer, p_shareportaluser integer, p_sharesauser integer) RETURNS void LANGUAGE sql AS $$
     INSERT INTO dbo.ZalneLix_MPUS_X_PortalAssigned VALUES (p_area, p_portal, p_shareportaluser, p_sharesauser)
     ON CONFLICT (SharedAreaId, PortalId) DO UPDATE SET SharePortalUser = p_shareportaluser, ShareSAUser = p_sharesauser;
-    SELECT dbo.ZalneLix_MPUS_X_ProfilesCopy(p_portal, NULL), dbo.ZalneLix_MPUS_X_ProfilesCopy(NULL, p_portal);
+    SELECT dbo.ZalneLix_MPUS_X_ProfilesCopy(p_portal, NULL), dbo.ZalneLix_MPUS_X_ProfilesCopy(NULL, p_portal)
+    WHERE NOT dbo.ZalneLix_MPUS_X_Profiles_Triggers_Disabled();
 $$;
 
 -- Profile list sharing trigger: a change to a portal's own profile property definitions reaches
@@ -590,10 +596,6 @@ END $$;
 
 CREATE TRIGGER ZalneLix_MPUS_X_Profiles AFTER INSERT OR UPDATE OR DELETE ON dbo.ProfilePropertyDefinition
     FOR EACH ROW EXECUTE FUNCTION dbo.ZalneLix_MPUS_X_ProfilesShare();
-
-CREATE FUNCTION dbo.ZalneLix_MPUS_X_Profiles_Triggers_Disabled() RETURNS boolean LANGUAGE sql STABLE AS $$
-    SELECT tgenabled = 'D' FROM pg_trigger WHERE tgrelid = 'dbo.ProfilePropertyDefinition'::regclass AND tgname = 'zalnelix_mpus_x_profiles'
-$$;
 
 CREATE FUNCTION dbo.ZalneLix_MPUS_X_Profiles_Triggers_DisableEnable() RETURNS void LANGUAGE plpgsql AS $$
 BEGIN

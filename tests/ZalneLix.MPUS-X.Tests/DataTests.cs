@@ -120,7 +120,7 @@ namespace ZalneLix.MPUS.X.Tests
             Assert.Equal(2, E.getAllUserRoles(UserId(b + "a"), pb).Length);
         }
 
-        /// <summary>Profile list sharing: the triggers carry a portal's new and deleted properties to the portals taking them, until switched off.</summary>
+        /// <summary>Profile list sharing: the triggers carry a portal's new and deleted properties to the portals taking them, and a portal joining an area takes the others' lists, until switched off.</summary>
         [Fact]
         public void ProfileTriggersShareChangesUntilSwitchedOff()
         {
@@ -142,6 +142,9 @@ namespace ZalneLix.MPUS.X.Tests
                 Assert.True(data.ZalneLix_MPUS_X_Profiles_Triggers_Disabled());
                 Scalar("INSERT INTO dbo.ProfilePropertyDefinition (PortalID, PropertyName) VALUES (@p0, @p1)", pa, a + "Web");
                 Assert.False(HasProperty(pb, a + "Web"));
+                int pc = Portal(Tag());
+                E.AssignedSharedAreaSet(area, pc, 0, 1);
+                Assert.False(HasProperty(pc, a + "Phone"));
             }
             finally
             {
