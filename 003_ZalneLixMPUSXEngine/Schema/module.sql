@@ -240,12 +240,14 @@ CREATE FUNCTION dbo.ZalneLix_MPUS_X_UserToPortalBulkAdd(p_source integer, p_dest
     WHERE up.PortalId = p_source ON CONFLICT (UserId, PortalId) DO NOTHING
 $$;
 
--- Gives the users from the source portal, now in the destination portal, its auto-assigned roles.
+-- Gives the users from the source portal, now in the destination portal, its auto-assigned roles
+-- whose names are recorded for the source portal (as Engine.AutoAssignmentRole does for one user).
 CREATE FUNCTION dbo.ZalneLix_MPUS_X_AutoAssignmentRole(p_source integer, p_destination integer, p_createdby integer) RETURNS void LANGUAGE sql AS $$
     INSERT INTO dbo.UserRoles (UserID, RoleID)
     SELECT o.UserID, r.RoleID FROM dbo.ZalneLix_MPUS_X_UserInSharedArea o
     JOIN dbo.UserPortals up ON up.UserId = o.UserID AND up.PortalId = p_destination
     JOIN dbo.Roles r ON r.PortalID = p_destination AND r.AutoAssignment
+        AND r.RoleName IN (SELECT RoleName FROM dbo.ZalneLix_MPUS_X_RoleInSharedArea WHERE PortalId = p_source)
     WHERE o.PortalID = p_source ON CONFLICT (UserID, RoleID) DO NOTHING
 $$;
 

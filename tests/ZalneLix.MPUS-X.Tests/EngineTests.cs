@@ -15,8 +15,9 @@ namespace ZalneLix.MPUS.X.Tests
         /// <summary>
         /// A portal joins an area whose first portal shares and takes everything (and gives it its
         /// Editors role) and whose second neither shares nor takes: SharePortalUser sends the
-        /// joining portal's users, roles, memberships and profile list to the first, ShareSAUser
-        /// brings the first one's in.
+        /// joining portal's users, roles, memberships and profile list to the first (its users take
+        /// only the auto-assigned roles whose names the joining portal has), ShareSAUser brings the
+        /// first one's in.
         /// </summary>
         [Theory]
         [InlineData(0, 0)]
@@ -30,12 +31,14 @@ namespace ZalneLix.MPUS.X.Tests
             E.AssignedSharedAreaSet(area, pa, 1, 1);
             E.AssignedSharedAreaSet(area, pc, 0, 0);
             DataProvider.Instance().ZalneLix_MPUS_X_SharedRolesAdd(pa, RoleId(pa, a + "Editors"), area);
+            Scalar("INSERT INTO dbo.Roles (PortalID, RoleName, AutoAssignment) VALUES (@p0, @p1, true)", pa, a + "Members");
 
             E.AssignedSharedAreaSet(area, pb, sharePortalUser, shareSAUser);
 
             bool push = sharePortalUser == 1, pull = shareSAUser == 1;
             Assert.Equal(push, InPortal(b + "b", pa));
             Assert.Equal(push, InRole(b + "b", pa, "Registered Users"));
+            Assert.False(InRole(b + "b", pa, a + "Members"));
             Assert.Equal(push, InRole(b + "a", pa, b + "Editors"));
             Assert.Equal(push, HasProperty(pa, b + "Phone"));
             Assert.Equal(pull, InPortal(a + "b", pb));
