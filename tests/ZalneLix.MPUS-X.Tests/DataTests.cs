@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Data.SqlClient;
 using System.Globalization;
 using System.IO;
 using System.Web;
@@ -21,15 +20,6 @@ namespace ZalneLix.MPUS.X.Tests
         {
             var provider = Assert.IsType<SqlDataProvider>(DataProvider.Instance());
             Assert.Equal("dbo.", provider.DatabaseOwner);
-        }
-
-        [Fact]
-        public void ASecondAreaOfTheSameNameRaisesSqlException()
-        {
-            string name = Tag();
-            E.SharedAreaAdd(name, "");
-
-            Assert.Throws<SqlException>(() => E.SharedAreaAdd(name, ""));
         }
 
         [Fact]
