@@ -1416,7 +1416,7 @@ namespace ZalneLix.MPUS.X.Engine
             
             
             // The settings are always written back, even when nothing was shared. This persists
-            // defaults XPortalSettings may have filled in. The reader is closed only afterwards.
+            // defaults XPortalSettings may have filled in.
             DataProvider.Instance().PortalSettingsSet(xPortalSettings.PortalID, xPortalSettings.ShareRole, xPortalSettings.ShareGroup, xPortalSettings.ShareUserInRole);
             reader.Close();
         }

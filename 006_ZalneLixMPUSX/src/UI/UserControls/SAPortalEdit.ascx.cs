@@ -232,8 +232,6 @@ namespace ZalneLix.MPUS.X.UI.UserControls
                 dr.Close();
             }
 
-            // The reader variable is reused, so the settings reader must be closed on both
-            // branches above before this reassignment.
             dr = Engine.Engine.Instance().RoleInSharedAreaGet(Orgi);
             while (dr.Read())
             {
