@@ -674,10 +674,11 @@ namespace ZalneLix.MPUS.X.Engine
                                 {
                                     RoleProvider.Instance().DeleteRole(roleInfo.PortalID, ref roleInfo);
                                 }
-                                // GetRole on the source portal may return null if the role was
-                                // deleted there. RoleInSharedAreaUpdate would then throw.
+                                // GetRole on the source portal returns null if the role was
+                                // deleted there; it then has no record to update.
                                 RoleInfo roleInfo2 = RoleProvider.Instance().GetRole(PortalID, roleInfo.RoleName);
-                                DataProvider.Instance().RoleInSharedAreaUpdate(roleInfo2.RoleName, roleInfo2.PortalID, 0, roleInfo2.RoleID, 0);
+                                if (roleInfo2 != null)
+                                    DataProvider.Instance().RoleInSharedAreaUpdate(roleInfo2.RoleName, roleInfo2.PortalID, 0, roleInfo2.RoleID, 0);
                             }
 
                         }
@@ -1187,8 +1188,10 @@ namespace ZalneLix.MPUS.X.Engine
                         {
 
                                 // roleInfo2 is null when the target portal has no role of this
-                                // name, and AddUserRole below would then throw.
+                                // name: that portal is skipped.
                                 RoleInfo roleInfo2 = RoleProvider.Instance().GetRole(portalId, roleInfo.RoleName);
+                                if (roleInfo2 == null)
+                                    continue;
                                 UserInfo userInfo2 = MembershipProvider.Instance().GetUserByUserName(portalId, userInfo.Username, false);
                             if (userInfo2 == null)
                             {
@@ -1740,12 +1743,12 @@ namespace ZalneLix.MPUS.X.Engine
              DataProvider.Instance().AssignedSharedAreaRemove(SharedAreaID, PortalID);
 
 
-            // This deletes the portal's group originals even when the portal is still in other
-            // areas.
-            this.RemoveOryginalGroupsData(PortalID);
+            // The portal's group originals go only once it is in no area.
+            this.RemoveOryginalGroupData(PortalID);
 
             // The area ID is passed, so this branch runs once the portal is no longer in this
-            // particular area, even if it still belongs to others.
+            // particular area, even if it still belongs to others; its user and role originals go
+            // only once it is in no area.
             if (!this.PortalInSharedArea(PortalID, SharedAreaID))
             {
                 if (xShareInfo.ShareSAUser == 1)
@@ -1768,18 +1771,21 @@ namespace ZalneLix.MPUS.X.Engine
                     }
                     reader2.Close();
                 }
-                DataProvider.Instance().ZalneLix_MPUS_X_UserInSharedAreaBulkRemove(PortalID);
-                IDataReader reader4 = DataProvider.Instance().RoleInSharedAreaGet(PortalID);
-                while (reader4.Read())
+                if (!this.PortalInSharedArea(PortalID, -1))
                 {
-                    string RoleName = reader4["RoleName"].ToString();
-                    int PortalId = int.Parse(reader4["PortalId"].ToString());
-                    int SharedRole = int.Parse(reader4["SharedRole"].ToString());
-                    int RoleId = int.Parse(reader4["RoleId"].ToString());
-                    int SharedUsersRole = int.Parse(reader4["SharedUsersRole"].ToString());
-                    DataProvider.Instance().RoleInSharedAreaRemove(RoleId);
+                    DataProvider.Instance().ZalneLix_MPUS_X_UserInSharedAreaBulkRemove(PortalID);
+                    IDataReader reader4 = DataProvider.Instance().RoleInSharedAreaGet(PortalID);
+                    while (reader4.Read())
+                    {
+                        string RoleName = reader4["RoleName"].ToString();
+                        int PortalId = int.Parse(reader4["PortalId"].ToString());
+                        int SharedRole = int.Parse(reader4["SharedRole"].ToString());
+                        int RoleId = int.Parse(reader4["RoleId"].ToString());
+                        int SharedUsersRole = int.Parse(reader4["SharedUsersRole"].ToString());
+                        DataProvider.Instance().RoleInSharedAreaRemove(RoleId);
+                    }
+                    reader4.Close();
                 }
-                reader4.Close();
             }
 
         }
@@ -2692,11 +2698,12 @@ namespace ZalneLix.MPUS.X.Engine
 
         /// <summary>
         /// Pulls roles from other sharing portals into PortalID, for rows enabled in the
-        /// shared-roles table for this area, when the source shares all roles or that role. Every
-        /// exception is swallowed, so a partial copy ends silently.
+        /// shared-roles table for this area, when the source shares all roles or that role. An
+        /// exception closes the open role reader and reaches the caller.
         /// </summary>
         private void ShareSARole(int PortalID, int SharedAreaID)
         {
+            IDataReader reader3 = null;
             try
             {
                 ArrayList RoleList = new ArrayList();
@@ -2723,7 +2730,7 @@ namespace ZalneLix.MPUS.X.Engine
 
                         reader2.Close();
 
-                        IDataReader reader3 = DataProvider.Instance().RoleInSharedAreaGet(pid);
+                        reader3 = DataProvider.Instance().RoleInSharedAreaGet(pid);
                         while (reader3.Read())
                         {
                             // The whole shared-roles table is reloaded for every role row of every
@@ -2803,6 +2810,9 @@ namespace ZalneLix.MPUS.X.Engine
             }
             catch
             {
+                if (reader3 != null)
+                    reader3.Close();
+                throw;
             }
         }
         private ArrayList GetRoleOryginalList(int PortalID)

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Linq;
 using DotNetNuke.Entities.Users;
+using DotNetNuke.Security.Roles;
 using ZalneLix.MPUS.X.Engine;
 using Xunit;
 using static ZalneLix.MPUS.X.Tests.Database;
@@ -72,6 +73,40 @@ namespace ZalneLix.MPUS.X.Tests
             Assert.Equal(-1, E.GetOryginalPortalID(b + "a"));
         }
 
+        /// <summary>A portal still in another area keeps the users, roles and groups recorded as its own.</summary>
+        [Fact]
+        public void AssignedSharedAreaRemoveKeepsTheOriginalsOfAPortalStillInAnotherArea()
+        {
+            string a = Tag(), b = Tag();
+            int pa = Portal(a), pb = Portal(b), area = Area(a), other = Area(b);
+            E.AssignedSharedAreaSet(other, pb, 0, 0);
+            E.AssignedSharedAreaSet(area, pa, 1, 1);
+            E.AssignedSharedAreaSet(area, pb, 1, 1);
+
+            E.AssignedSharedAreaRemove(area, pb);
+
+            Assert.Equal(pb, E.GetOryginalPortalID(b + "a"));
+            Assert.True(Has("dbo.ZalneLix_MPUS_X_RoleInSharedArea WHERE PortalId = @p0 AND RoleName = @p1", pb, b + "Editors"));
+            Assert.True(Has("dbo.ZalneLix_MPUS_X_GroupInSharedArea WHERE PortalID = @p0 AND GroupName = @p1", pb, b + "Staff"));
+        }
+
+        /// <summary>
+        /// A pull that fails part-way, on a shared role deleted from its portal, reaches the caller
+        /// instead of passing for a whole copy.
+        /// </summary>
+        [Fact]
+        public void AssignedSharedAreaSetReportsAFailedPullOfRoles()
+        {
+            string a = Tag(), b = Tag();
+            int pa = Portal(a), pb = Portal(b), area = Area(a);
+            E.AssignedSharedAreaSet(area, pa, 1, 0);
+            int role = RoleId(pa, a + "Editors");
+            DataProvider.Instance().ZalneLix_MPUS_X_SharedRolesAdd(pa, role, area);
+            Scalar("DELETE FROM dbo.UserRoles WHERE RoleID = @p0; DELETE FROM dbo.Roles WHERE RoleID = @p0", role);
+
+            Assert.ThrowsAny<Exception>(() => E.AssignedSharedAreaSet(area, pb, 0, 1));
+        }
+
         [Fact]
         public void CreateUserReachesThePortalsTakingUsers()
         {
@@ -117,6 +152,44 @@ namespace ZalneLix.MPUS.X.Tests
 
             E.ShareRoleRemove(pa, role, a + "New");
             Assert.False(HasRole(pb, a + "New"));
+        }
+
+        /// <summary>The copies go from every other portal, though the role itself is gone from its own.</summary>
+        [Fact]
+        public void ShareGlobalRoleRemoveDeletesTheCopiesOfARoleDeletedFromItsPortal()
+        {
+            string a = Tag(), b = Tag(), c = Tag();
+            int pa = Portal(a), pb = Portal(b), pc = Portal(c), area = Area(a);
+            E.AssignedSharedAreaSet(area, pa, 1, 0);
+            E.AssignedSharedAreaSet(area, pb, 0, 1);
+            E.AssignedSharedAreaSet(area, pc, 0, 1);
+            E.ShareGlobalRole(pa);
+            Assert.True(HasRole(pb, a + "Editors") && HasRole(pc, a + "Editors"));
+            int role = RoleId(pa, a + "Editors");
+            Scalar("DELETE FROM dbo.UserRoles WHERE RoleID = @p0; DELETE FROM dbo.Roles WHERE RoleID = @p0", role);
+
+            E.ShareGlobalRoleRemove(pa);
+
+            Assert.False(HasRole(pb, a + "Editors"));
+            Assert.False(HasRole(pc, a + "Editors"));
+        }
+
+        /// <summary>A portal taking users that has no role of that name is passed over; the next one gets the user in it.</summary>
+        [Fact]
+        public void ShareSelectedUserInRoleSkipsAPortalWithoutTheRole()
+        {
+            string a = Tag(), b = Tag(), c = Tag();
+            int pa = Portal(a), pb = Portal(b), pc = Portal(c), area = Area(a);
+            E.AssignedSharedAreaSet(area, pa, 0, 0);
+            E.AssignedSharedAreaSet(area, pb, 0, 1);
+            E.AssignedSharedAreaSet(area, pc, 0, 1);
+            Scalar("INSERT INTO dbo.Roles (PortalID, RoleName) VALUES (@p0, @p1)", pc, a + "Editors");
+            Scalar("UPDATE dbo.ZalneLix_MPUS_X_RoleInSharedArea SET SharedUsersRole = 1 WHERE PortalId = @p0 AND RoleName = @p1", pa, a + "Editors");
+
+            E.ShareSelectedUserInRole(RoleProvider.Instance().GetRole(pa, RoleId(pa, a + "Editors")), UserController.GetUser(pa, UserId(a + "a"), false), pa);
+
+            Assert.False(InPortal(a + "a", pb));
+            Assert.True(InRole(a + "a", pc, a + "Editors"));
         }
 
         [Fact]
