@@ -117,17 +117,20 @@ namespace ZalneLix.MPUS.X.Tests
             Restarted(browser);
         }
 
+        /// <summary>Area 20, whose node id is -200, shows under the root of both trees as any other area.</summary>
         [Fact]
         public void SharedAreasCreateShowEditAndDeleteAnArea()
         {
             int portal = Portal(t + "p");
+            Site.Sql("INSERT INTO dbo.ZalneLix_MPUS_X_SharedAreas (SharedAreaId, Name, Comment) VALUES (20, @p0, '')", t + "20");
             b.Get("/");
             b.Post((SA + "_txtSAName", t + "a"), (SA + "_txtSADescription", "first"), ("__EVENTTARGET", SA + "_cmdCreate"));
-            Assert.Contains("data-parent=\"-200\">" + t + "a</span>", b.Page);
+            Assert.Contains("data-parent=\"-2\">" + t + "a</span>", b.Page);
+            Assert.Equal(2, b.Page.Split(new[] { "data-value=\"-200\" data-parent=\"-2\">" + t + "20</span>" }, StringSplitOptions.None).Length - 1);
             int area = (int)Site.Sql("SELECT SharedAreaId FROM dbo.ZalneLix_MPUS_X_SharedAreas WHERE Name = @p0", t + "a");
             Site.Sql("INSERT INTO dbo.ZalneLix_MPUS_X_PortalAssigned VALUES (@p0, @p1, 1, 0)", area, portal);
 
-            string part = Callback(b, SA + "_saCallback", "SA_ID" + area * -10 + ";PARENT-200");
+            string part = Callback(b, SA + "_saCallback", "SA_ID" + area * -10 + ";PARENT-2");
             Assert.Contains("value=\"" + t + "a\"", part);
             Assert.Contains("value=\"first\"", part);
             Assert.Contains("<tr><td>" + t + "p</td><td>True</td><td>False</td></tr>", part);
@@ -151,7 +154,7 @@ namespace ZalneLix.MPUS.X.Tests
             b.Post((SA + "_txtSAName", t + "a"), ("__EVENTTARGET", SA + "_cmdCreate"));
             Assert.Contains("A shared area with this name already exists.", b.Page);
 
-            Callback(b, SA + "_saCallback", "SA_ID" + area * -10 + ";PARENT-200");
+            Callback(b, SA + "_saCallback", "SA_ID" + area * -10 + ";PARENT-2");
             b.Get("/");
             b.Post(("__EVENTTARGET", SA + "_cmdDelete"));
             Assert.Contains("This shared area holds portals: remove them from it first.", b.Page);
@@ -163,7 +166,10 @@ namespace ZalneLix.MPUS.X.Tests
         {
             int area = Area(t + "a"), giver = Portal(t + "g"), taker = Portal(t + "t");
 
-            Assign(b, area, giver, true, false);
+            // Another administrator opens the wizard for another portal meanwhile.
+            Wizard(b, giver);
+            Wizard(new Browser("localhost:8080"), taker);
+            b.Post(("Module$_ddlSharedAreas", area.ToString()), ("Module$_chkSharePortalUser", "on"), ("__EVENTTARGET", "Module$_cmdFinish"));
             Assert.Equal("/Default.aspx", b.Location);
             Assign(b, area, taker, false, true);
 

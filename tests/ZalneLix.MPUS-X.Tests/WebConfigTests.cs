@@ -57,5 +57,15 @@ namespace ZalneLix.MPUS.X.Tests
             }
             Assert.Equal("MPUSMembershipProvider", doc.SelectSingleNode("//dotnetnuke/members/@defaultProvider").Value);
         }
+
+        /// <summary>Disabling on a config that has the built-in membership module keeps one entry of it.</summary>
+        [Fact]
+        public void DisablingKeepsOneMembershipModule()
+        {
+            XmlDocument doc = Save(false, false);
+
+            foreach (string section in new[] { "system.web/httpModules", "system.webServer/modules" })
+                Assert.Single(doc.SelectNodes("//configuration/" + section + "/add[@name='DNNMembership']"));
+        }
     }
 }

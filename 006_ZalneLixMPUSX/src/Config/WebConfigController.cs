@@ -43,8 +43,9 @@ namespace ZalneLix.MPUS.X.Config
                     }
                     else
                     {
-                        // Disabling appends the built-in module without checking for one already
-                        // there, so disabling twice adds a second DNNMembership entry.
+                        // Disabling also clears any built-in module entry before adding it, so a
+                        // config that already has one keeps a single DNNMembership entry.
+                        removeDNNMembership(xmlDocument);
                         addDNNMembership(xmlDocument);
                         disableInModules(xmlDocument, isSSO);
                     }

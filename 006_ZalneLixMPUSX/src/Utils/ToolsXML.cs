@@ -44,10 +44,9 @@ namespace ZalneLix.MPUS.X.Utils
 
 				for (int i = 0; i < dr.FieldCount; i++)
 				{
-					// Values go in without escaping, so a quote or angle bracket in the data ends
-					// up in the output as is. Attribute names come from the schema by ordinal, so
-					// aAttrList is assumed to cover FieldCount columns.
-					results.Append(" " + aAttrList[i] + "=\"" + dr.GetValue(i).ToString() + "\"");
+					// Values are escaped as in BuildXmlFromDataTable. Attribute names come from the
+					// schema by ordinal, so aAttrList is assumed to cover FieldCount columns.
+					results.Append(" " + aAttrList[i] + "=\"" + System.Security.SecurityElement.Escape(dr.GetValue(i).ToString()) + "\"");
 				}
 
 				results.Append(@"/>");
@@ -111,7 +110,7 @@ namespace ZalneLix.MPUS.X.Utils
 				// only when both AdminOfPortal and AdminOfAnyPortal are "N".
 				if (!withoutAdmins || dr["AdminOfPortal"].ToString() != "N" || dr["AdminOfAnyPortal"].ToString() != "N") //only administrator
 				{
-					results.Append("<" + rowName + " " + keyName + "=\"" + dr[keyName].ToString() + "\" />");
+					results.Append("<" + rowName + " " + keyName + "=\"" + System.Security.SecurityElement.Escape(dr[keyName].ToString()) + "\" />");
 				}
 			}
 			results.Append("</" + rootName + ">");

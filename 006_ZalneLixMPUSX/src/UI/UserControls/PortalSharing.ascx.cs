@@ -104,7 +104,7 @@ namespace ZalneLix.MPUS.X.UI.UserControls
                 ShareSAUser = false,
                 SharePortalUser = false
             };
-            Cache[Consts._c_PortalSharingWizard] = sharingWizard;
+            Session[Consts._c_PortalSharingWizard] = sharingWizard;
             Response.Redirect(EditUrl(Consts._c_PortalSharingWizard));
         }
 
@@ -191,7 +191,6 @@ namespace ZalneLix.MPUS.X.UI.UserControls
                     MessageDnn.Text = ex.Message;
                     MessageDnn.Visible = true;
                     Exceptions.LogException(ex);
-                    throw ex;
                 }
             }
             _phPS.RenderControl(e.Output);

@@ -9,8 +9,9 @@ using ZalneLix.MPUS.X.UI.Utils.PortalSharingWizard;
 namespace ZalneLix.MPUS.X.UI.UserControls
 {
 	/// <summary>
-	/// Assigns the portal that PortalSharing cached in its PortalSharingWizardController to one of
-	/// the shared areas it is not in yet, with the two sharing flags.
+	/// Assigns the portal that PortalSharing kept in the user's session, in its
+	/// PortalSharingWizardController, to one of the shared areas it is not in yet, with the two
+	/// sharing flags.
 	/// </summary>
 	public class PortalSharingWizard : PortalModuleBase
 	{
@@ -36,7 +37,7 @@ namespace ZalneLix.MPUS.X.UI.UserControls
 
 		private PortalSharingWizardController Wizard
 		{
-			get { return (PortalSharingWizardController)Cache[Consts._c_PortalSharingWizard]; }
+			get { return (PortalSharingWizardController)Session[Consts._c_PortalSharingWizard]; }
 		}
 
 		private void page_Load(object sender, EventArgs e)

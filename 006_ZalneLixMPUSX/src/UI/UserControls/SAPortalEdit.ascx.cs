@@ -170,11 +170,11 @@ namespace ZalneLix.MPUS.X.UI.UserControls
                     {
                         string pss = Session[Consts._c_USRRoleSelection].ToString();
                         // The selection is toggled, not set: an id already present is removed.
-                        // Example: "3;7;" with role 7 becomes "3;". Substring matching also means
-                        // id 7 is found inside "17;", so "17;" would turn into "1;".
-                        if (pss.IndexOf(xRole.RoleID + ";") != -1)
+                        // Example: "3;7;" with role 7 becomes "3;". Ids are matched whole, so 7 is
+                        // not found inside "17;".
+                        if ((";" + pss).IndexOf(";" + xRole.RoleID + ";") != -1)
                         {
-                            pss = pss.Replace(xRole.RoleID + ";", "");
+                            pss = (";" + pss).Replace(";" + xRole.RoleID + ";", ";").Substring(1);
                         }
                         else
                         {
@@ -255,9 +255,9 @@ namespace ZalneLix.MPUS.X.UI.UserControls
                         else
                         {
                             string pss = Session[Consts._c_RoleSelection].ToString();
-                            if (pss.IndexOf(id + ";") != -1)
+                            if ((";" + pss).IndexOf(";" + id + ";") != -1)
                             {
-                                pss = pss.Replace(id + ";", "");
+                                pss = (";" + pss).Replace(";" + id + ";", ";").Substring(1);
                             }
                             else
                             {
@@ -365,9 +365,9 @@ namespace ZalneLix.MPUS.X.UI.UserControls
                 else
                 {
                     string pss = Session[Consts._c_UsersInRoleSelection].ToString();
-                    if (pss.IndexOf(RoleID + ";") != -1)
+                    if ((";" + pss).IndexOf(";" + RoleID + ";") != -1)
                     {
-                        pss = pss.Replace(RoleID + ";", "");
+                        pss = (";" + pss).Replace(";" + RoleID + ";", ";").Substring(1);
                     }
                     else
                     {
@@ -442,9 +442,9 @@ namespace ZalneLix.MPUS.X.UI.UserControls
                 else
                 {
                     string s = Session[Consts._c_GroupRolesSelection].ToString();
-                    if (s.IndexOf(id + ";") != -1)
+                    if ((";" + s).IndexOf(";" + id + ";") != -1)
                     {
-                        s = s.Replace(id + ";", "");
+                        s = (";" + s).Replace(";" + id + ";", ";").Substring(1);
                     }
                     else
                     {
@@ -463,9 +463,9 @@ namespace ZalneLix.MPUS.X.UI.UserControls
                 else
                 {
                     string s = Session[Consts._c_RoleSelection].ToString();
-                    if (s.IndexOf(id + ";") != -1)
+                    if ((";" + s).IndexOf(";" + id + ";") != -1)
                     {
-                        s = s.Replace(id + ";", "");
+                        s = (";" + s).Replace(";" + id + ";", ";").Substring(1);
                     }
                     else
                     {
@@ -484,9 +484,9 @@ namespace ZalneLix.MPUS.X.UI.UserControls
                 else
                 {
                     string s = Session[Consts._c_USRRoleSelection].ToString();
-                    if (s.IndexOf(id + ";") != -1)
+                    if ((";" + s).IndexOf(";" + id + ";") != -1)
                     {
-                        s = s.Replace(id + ";", "");
+                        s = (";" + s).Replace(";" + id + ";", ";").Substring(1);
                     }
                     else
                     {
@@ -505,9 +505,9 @@ namespace ZalneLix.MPUS.X.UI.UserControls
                 else
                 {
                     string s = Session[Consts._c_UsersInRoleSelection].ToString();
-                    if (s.IndexOf(id + ";") != -1)
+                    if ((";" + s).IndexOf(";" + id + ";") != -1)
                     {
-                        s = s.Replace(id + ";", "");
+                        s = (";" + s).Replace(";" + id + ";", ";").Substring(1);
                     }
                     else
                     {

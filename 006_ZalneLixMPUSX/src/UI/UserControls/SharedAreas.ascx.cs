@@ -140,9 +140,9 @@ namespace ZalneLix.MPUS.X.UI.UserControls
 				_ParentId = Convert.ToInt32(Lbl[1].Replace("PARENT",""));
 				_ChildId = Convert.ToInt32(Lbl[0].Replace("SA_ID",""));
 								
-				// A parent marker of -200 means the clicked node hangs directly under the root, so
+				// A parent marker of -2 means the clicked node hangs directly under the root, so
 				// the node itself is the shared area and its portal grid is shown.
-				if(_ParentId == -200)	//_ParentId == Root node
+				if(_ParentId == -2)	//_ParentId == Root node
 				{
 					_ParentId = _ChildId;
 					_IsParent = true;
@@ -154,7 +154,7 @@ namespace ZalneLix.MPUS.X.UI.UserControls
 
 				// Clicking the root node itself selects no area; only the empty editing panel is
 				// rendered.
-				if(_ChildId == -200)	//_ChildId == Root node
+				if(_ChildId == -2)	//_ChildId == Root node
 				{
 					_phSA.RenderControl(e.Output);
 					return;

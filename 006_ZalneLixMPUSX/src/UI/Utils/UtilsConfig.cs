@@ -101,14 +101,20 @@ namespace ZalneLix.MPUS.X.UI.Utils
 
         /// <summary>
         /// The object passed in is used only to pick the type; a new instance is returned. The
-        /// reader is not closed if Deserialize throws.
+        /// reader is closed even if Deserialize throws.
         /// </summary>
         public static object Deserialize(string file, object o)
 	    {
 	        XmlSerializer serializador = new XmlSerializer(o.GetType());
 	        var archivo = File.OpenText(file);
-	        o = serializador.Deserialize(archivo);
-	        archivo.Close();
+	        try
+	        {
+	            o = serializador.Deserialize(archivo);
+	        }
+	        finally
+	        {
+	            archivo.Close();
+	        }
 	        return o;
 	    }
 
@@ -117,9 +123,15 @@ namespace ZalneLix.MPUS.X.UI.Utils
 			XmlSerializer serializador = new XmlSerializer(o.GetType());
 			// CreateText overwrites any existing file.
 			StreamWriter archivo = File.CreateText(file);
-			serializador.Serialize(archivo, o);
-			archivo.Flush();
-			archivo.Close();
+			try
+			{
+				serializador.Serialize(archivo, o);
+				archivo.Flush();
+			}
+			finally
+			{
+				archivo.Close();
+			}
 		}
 
 		#endregion

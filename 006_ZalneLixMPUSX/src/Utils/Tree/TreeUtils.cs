@@ -71,7 +71,7 @@ namespace ZalneLix.MPUS.X.Utils.Tree
 		#region DNN MPUS-X
 
 		/// <summary>
-		/// Node IDs are kept apart by sign and scale: root -200, area n becomes -10*n, sites keep
+		/// Node IDs are kept apart by sign and scale: root -2, area n becomes -10*n, sites keep
 		/// their own non-negative ID. For example area 3 becomes -30.
 		/// </summary>
 		public static/*shared*/ DataSet GetSharedAreas()
@@ -92,7 +92,7 @@ namespace ZalneLix.MPUS.X.Utils.Tree
 			//define ROOT
 			DataRow newRow;
 			newRow = schemaTable.NewRow();
-			newRow["ID"] = -200;
+			newRow["ID"] = -2;
 			newRow["ParentId"] = -1;
 			newRow["Name"] = "Shared Areas";
 			newRow["ShowCheckBox"] = false;
@@ -105,7 +105,7 @@ namespace ZalneLix.MPUS.X.Utils.Tree
 				// Negating and scaling keeps area IDs from clashing with site IDs within the same
 				// key column.
 				newRow["ID"] = Convert.ToInt32(dataTable.Rows[i]["SharedAreaId"])*-10;
-				newRow["ParentId"] = -200;
+				newRow["ParentId"] = -2;
 				newRow["Name"] = dataTable.Rows[i]["Name"];
 				newRow["ShowCheckBox"] = false;
 				newRow["Checked"] = false;
@@ -271,7 +271,7 @@ namespace ZalneLix.MPUS.X.Utils.Tree
 			//define ROOT
 			DataRow newRow;
 			newRow = schemaTable.NewRow();
-			newRow["ID"] = -200;
+			newRow["ID"] = -2;
 			newRow["ParentId"] = -1;
 			newRow["Name"] = "Shared Areas";
 			newRow["ShowCheckBox"] = false;
@@ -282,7 +282,7 @@ namespace ZalneLix.MPUS.X.Utils.Tree
 			{
 				newRow = schemaTable.NewRow();
 				newRow["ID"] = Convert.ToInt32(dataTable.Rows[i]["SharedAreaId"])*-10;
-				newRow["ParentId"] = -200;
+				newRow["ParentId"] = -2;
 				newRow["Name"] = dataTable.Rows[i]["Name"];
 				newRow["ShowCheckBox"] = false;
 				newRow["Checked"] = false;
