@@ -27,6 +27,22 @@ namespace ZalneLix.MPUS.X.HttpModule.SSO
             Inputs.Add(name, value);
         }
 
+        /// <summary>
+        /// Answers with a page whose form posts the inputs to Url as it loads, so that they travel
+        /// in the body of the request and not in its address; the request ends there.
+        /// </summary>
+        public void Post()
+        {
+            HttpContext context = HttpContext.Current;
+            context.Response.Write("<html><body onload=\"document." + FormName + ".submit()\"><form name=\"" + FormName + "\" method=\"" + Method + "\" action=\"" + HttpUtility.HtmlAttributeEncode(Url) + "\">");
+            foreach (string name in Inputs.AllKeys)
+            {
+                context.Response.Write("<input type=\"hidden\" name=\"" + HttpUtility.HtmlAttributeEncode(name) + "\" value=\"" + HttpUtility.HtmlAttributeEncode(Inputs[name]) + "\" />");
+            }
+            context.Response.Write("</form></body></html>");
+            context.ApplicationInstance.CompleteRequest();
+        }
+
     }
 
     public class Module : IHttpModule
@@ -145,19 +161,21 @@ namespace ZalneLix.MPUS.X.HttpModule.SSO
                                 string redirectto = string.Empty;
                                 if (request.QueryString["mpusReturnurl"] != null)
                                 {
-                                    redirectto = "http://" + nextAlias + "/";
+                                    redirectto = request.Url.Scheme + "://" + nextAlias + "/";
 
                                 }
                                 else
                                 {
-                                    redirectto = "http://" + nextAlias + "/";
+                                    redirectto = request.Url.Scheme + "://" + nextAlias + "/";
                                 }
                                 redirectto = redirectto + "?mpusReturnurl=" + HttpUtility.UrlEncode(request.QueryString["mpusReturnurl"]) +
-                                             "&mpusEnd=0&mpusLogout=Off&mpusSID=" + request.QueryString["mpusSID"] +
+                                             "&mpusEnd=0&mpusLogout=Off" +
                                              "&UserID=" + UserID.ToString() + "&IsSuperUser=" + IsSuperUser.ToString() +
                                            "&mpusStartAlias=" + HttpUtility.UrlEncode(request.QueryString["mpusStartAlias"]) + "&mpusCurrentAlias=" + HttpUtility.UrlEncode(nextAlias) +
                                            "&mpusStartAliasID=" + request.QueryString["mpusStartAliasID"] + "&mpusCurrentAliasID=" + nextAliasID.ToString();
-                                response.Redirect(redirectto, false);
+                                myremotepost.Url = redirectto;
+                                myremotepost.Add("mpusSID", request.Form["mpusSID"]);
+                                myremotepost.Post();
                             }
                         }
                         else
@@ -248,18 +266,20 @@ namespace ZalneLix.MPUS.X.HttpModule.SSO
                                 string redirectto = string.Empty;
                                 if (request.QueryString["returnurl"] != null)
                                 {
-                                    redirectto = "http://" + nextalias + "/";
+                                    redirectto = request.Url.Scheme + "://" + nextalias + "/";
 
                                 }
                                 else
                                 {
-                                    redirectto = "http://" + nextalias + "/";
+                                    redirectto = request.Url.Scheme + "://" + nextalias + "/";
                                 }
                                 redirectto = redirectto + "?mpusReturnurl=" + HttpUtility.UrlEncode(request.QueryString["returnurl"]) +
-                                             "&mpusEnd=0&mpusLogout=Off&UserID=" + user.UserID.ToString() + "&mpusSID=" + mysid + "&IsSuperUser=" + user.IsSuperUser.ToString() +
+                                             "&mpusEnd=0&mpusLogout=Off&UserID=" + user.UserID.ToString() + "&IsSuperUser=" + user.IsSuperUser.ToString() +
                                               "&mpusStartAlias=" + HttpUtility.UrlEncode(firstalias) + "&mpusCurrentAlias=" + HttpUtility.UrlEncode(nextalias) +
                                               "&mpusStartAliasID=" + firstaliasid.ToString() + "&mpusCurrentAliasID=" + nextaliasid.ToString();
-                                response.Redirect(redirectto, false);
+                                myremotepost.Url = redirectto;
+                                myremotepost.Add("mpusSID", mysid);
+                                myremotepost.Post();
                             }
                         }
 

@@ -33,6 +33,22 @@ namespace ZalneLix.MPUS.X.HttpModule.SSO
         {
             Inputs.Add(name, value);
         }
+
+        /// <summary>
+        /// Answers with a page whose form posts the inputs to Url as it loads, so that they travel
+        /// in the body of the request and not in its address; the request ends there.
+        /// </summary>
+        public void Post()
+        {
+            HttpContext context = HttpContext.Current;
+            context.Response.Write("<html><body onload=\"document." + FormName + ".submit()\"><form name=\"" + FormName + "\" method=\"" + Method + "\" action=\"" + HttpUtility.HtmlAttributeEncode(Url) + "\">");
+            foreach (string name in Inputs.AllKeys)
+            {
+                context.Response.Write("<input type=\"hidden\" name=\"" + HttpUtility.HtmlAttributeEncode(name) + "\" value=\"" + HttpUtility.HtmlAttributeEncode(Inputs[name]) + "\" />");
+            }
+            context.Response.Write("</form></body></html>");
+            context.ApplicationInstance.CompleteRequest();
+        }
     }
 
     public class Module2 : IHttpModule
@@ -65,7 +81,11 @@ namespace ZalneLix.MPUS.X.HttpModule.SSO
                         {
                             var withBlock = new RoleController();
                             DateTime dtAuthenticated = DateTime.Now;
-                            FormsAuthenticationTicket tktAuthentication = FormsAuthentication.Decrypt(oRequest.QueryString["mpusSID"]);
+                            FormsAuthenticationTicket tktAuthentication = FormsAuthentication.Decrypt(oRequest.Form["mpusSID"]);
+                            if (tktAuthentication.Expired)
+                            {
+                                return;
+                            }
                             UserInfo uiUser = MembershipProvider.Instance().GetUserByUserName(objPortalSettings.PortalId, tktAuthentication.Name);
                             FormsAuthentication.Encrypt(new FormsAuthenticationTicket(1, uiUser.Username, dtAuthenticated, dtAuthenticated.AddHours(1), false, objPortalSettings.PortalAlias.PortalAliasID.ToString()));
 
@@ -139,15 +159,17 @@ namespace ZalneLix.MPUS.X.HttpModule.SSO
 
                                     if (oRequest.QueryString["mpusReturnurl"] != null)
                                     {
-                                        nextauth = "http://" + NextAlias + "/";
+                                        nextauth = oRequest.Url.Scheme + "://" + NextAlias + "/";
 
                                     }
                                     else
                                     {
-                                        nextauth = "http://" + NextAlias + "/";
+                                        nextauth = oRequest.Url.Scheme + "://" + NextAlias + "/";
                                     }
-                                    nextauth = nextauth + "?mpusReturnurl=" + HttpUtility.UrlEncode(oRequest.QueryString["mpusReturnurl"]) + "&mpusEnd=" + "0" + "&mpusSID=" + HttpUtility.UrlEncode(oRequest.QueryString["mpusSID"]) + "&mpusStartAlias=" + HttpUtility.UrlEncode(oRequest.QueryString["mpusStartAlias"]) + "&mpusCurrentAlias=" + HttpUtility.UrlEncode(NextAlias) + "&mpusStartAliasID=" + oRequest.QueryString["mpusStartAliasID"] + "&mpusCurrentAliasID=" + intNextAlias;
-                                    Response.Redirect(nextauth, false);
+                                    nextauth = nextauth + "?mpusReturnurl=" + HttpUtility.UrlEncode(oRequest.QueryString["mpusReturnurl"]) + "&mpusEnd=" + "0" + "&mpusStartAlias=" + HttpUtility.UrlEncode(oRequest.QueryString["mpusStartAlias"]) + "&mpusCurrentAlias=" + HttpUtility.UrlEncode(NextAlias) + "&mpusStartAliasID=" + oRequest.QueryString["mpusStartAliasID"] + "&mpusCurrentAliasID=" + intNextAlias;
+                                    myremotepost.Url = nextauth;
+                                    myremotepost.Add("mpusSID", oRequest.Form["mpusSID"]);
+                                    myremotepost.Post();
                                 }
                             }
 
@@ -301,15 +323,17 @@ namespace ZalneLix.MPUS.X.HttpModule.SSO
 
                                     if (oRequest.QueryString["returnurl"] != null)
                                     {
-                                        next = "http://" + strNextAlias + "/";
+                                        next = oRequest.Url.Scheme + "://" + strNextAlias + "/";
 
                                     }
                                     else
                                     {
-                                        next = "http://" + strNextAlias + "/";
+                                        next = oRequest.Url.Scheme + "://" + strNextAlias + "/";
                                     }
-                                    next = next + "?mpusReturnurl=" + HttpUtility.UrlEncode(oRequest.QueryString["returnurl"]) + "&mpusEnd=" + "0" + "&mpusSID=" + HttpUtility.UrlEncode(encryptedTicketRoles) + "&mpusStartAlias=" + HttpUtility.UrlEncode(strCurrentAlias) + "&mpusCurrentAlias=" + HttpUtility.UrlEncode(strNextAlias) + "&mpusStartAliasID=" + intCurrentAlias.ToString() + "&mpusCurrentAliasID=" + intNextAlias.ToString();
-                                    Response.Redirect(next, true);
+                                    next = next + "?mpusReturnurl=" + HttpUtility.UrlEncode(oRequest.QueryString["returnurl"]) + "&mpusEnd=" + "0" + "&mpusStartAlias=" + HttpUtility.UrlEncode(strCurrentAlias) + "&mpusCurrentAlias=" + HttpUtility.UrlEncode(strNextAlias) + "&mpusStartAliasID=" + intCurrentAlias.ToString() + "&mpusCurrentAliasID=" + intNextAlias.ToString();
+                                    myremotepost.Url = next;
+                                    myremotepost.Add("mpusSID", encryptedTicketRoles);
+                                    myremotepost.Post();
                                 }
 
                             }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Xunit;
 
 namespace ZalneLix.MPUS.X.Tests
@@ -53,8 +54,24 @@ namespace ZalneLix.MPUS.X.Tests
 
         static void Follow(Browser browser)
         {
-            for (int i = 0; i < 5 && browser.Location != null; i++)
-                browser.Get(browser.Location);
+            for (int i = 0; i < 5; i++)
+            {
+                if (browser.Location != null)
+                    browser.Get(browser.Location);
+                else if (browser.Page.Contains("<body onload=\"document."))
+                    browser.Submit();
+                else
+                    break;
+            }
+        }
+
+        /// <summary>The hand-off to the next alias: a form posting the ticket in its body, not in its address.</summary>
+        static void AssertHandOffTo(string alias, Browser browser)
+        {
+            Assert.Null(browser.Location);
+            Assert.Contains("action=\"" + alias + "?", browser.Page);
+            Assert.Contains("<input type=\"hidden\" name=\"mpusSID\"", browser.Page);
+            Assert.DoesNotContain("mpusSID=", browser.Page);
         }
 
         static bool SignedIn(Browser browser, string alias)
@@ -66,11 +83,36 @@ namespace ZalneLix.MPUS.X.Tests
         public void SigningInOnOneAliasSignsInOnTheOthers()
         {
             var browser = new Browser("localhost:8080");
-            SignIn(browser, A, "alice", "alicepass");
+            browser.Get(A);
+            browser.SignIn("alice", "alicepass");
+            AssertHandOffTo(B, browser);
+            Follow(browser);
 
             Assert.Equal(new Uri(A), browser.Url);
             Assert.True(SignedIn(browser, A));
             Assert.True(SignedIn(browser, B));
+        }
+
+        /// <summary>A hand-off replayed once its ticket has expired signs in nowhere.</summary>
+        [Fact]
+        public void AnExpiredHandOffSignsInNowhere()
+        {
+            string minter = Path.Combine(Site.Root, "example/site/ticket.aspx");
+            File.WriteAllText(minter, "<%@ Page ContentType=\"text/plain\" %><%= System.Web.Security.FormsAuthentication.Encrypt(" +
+                "new System.Web.Security.FormsAuthenticationTicket(1, \"alice\", DateTime.Now.AddHours(-2), DateTime.Now.AddHours(-1), false, \"\")) %>");
+            try
+            {
+                var browser = new Browser("127.0.0.1:8080");
+                string ticket = browser.Get("/ticket.aspx");
+                string alias = "SELECT PortalAliasID FROM dbo.PortalAlias WHERE HTTPAlias = @p0";
+                browser.Post(new Uri(B + "?mpusEnd=0&mpusStartAliasID=" + Site.Sql(alias, "localhost:8080") + "&mpusCurrentAliasID=" + Site.Sql(alias, "127.0.0.1:8080")), ("mpusSID", ticket));
+
+                Assert.False(SignedIn(browser, B));
+            }
+            finally
+            {
+                File.Delete(minter);
+            }
         }
 
         [Fact]
@@ -81,7 +123,7 @@ namespace ZalneLix.MPUS.X.Tests
             Assert.True(SignedIn(browser, B));
 
             browser.Get(A + "Logoff.aspx");
-            Assert.StartsWith(B, browser.Location);
+            AssertHandOffTo(B, browser);
             Follow(browser);
 
             Assert.Equal(new Uri(A), browser.Url);

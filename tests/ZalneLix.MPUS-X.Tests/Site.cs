@@ -96,6 +96,21 @@ namespace ZalneLix.MPUS.X.Tests
             return Send(Url, string.Join("&", form.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value))));
         }
 
+        /// <summary>Posts the fields to the address.</summary>
+        public string Post(Uri url, params (string Name, string Value)[] fields)
+        {
+            return Send(url, string.Join("&", fields.Select(f => HttpUtility.UrlEncode(f.Name) + "=" + HttpUtility.UrlEncode(f.Value))));
+        }
+
+        /// <summary>Submits the last page's form as its script does on load: its hidden inputs, to its action.</summary>
+        public string Submit()
+        {
+            string action = Regex.Match(Page, "<form [^>]*action=\"([^\"]*)\"").Groups[1].Value;
+            var inputs = Regex.Matches(Page, "<input type=\"hidden\" name=\"([^\"]*)\" value=\"([^\"]*)\"").Cast<Match>()
+                .Select(input => (HttpUtility.HtmlDecode(input.Groups[1].Value), HttpUtility.HtmlDecode(input.Groups[2].Value)));
+            return Post(new Uri(HttpUtility.HtmlDecode(action)), inputs.ToArray());
+        }
+
         /// <summary>Posts the host's sign-in box of the last page.</summary>
         public string SignIn(string user, string password)
         {
