@@ -93,7 +93,7 @@ namespace ZalneLix.MPUS.X.Tests
                 form[hidden.Groups[1].Value] = HttpUtility.HtmlDecode(hidden.Groups[2].Value);
             foreach (var field in fields)
                 form[field.Name] = field.Value;
-            return Send(Url, string.Join("&", form.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value))));
+            return Post(Url, form.Select(f => (f.Key, f.Value)).ToArray());
         }
 
         /// <summary>Posts the fields to the address.</summary>
