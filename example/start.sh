@@ -25,10 +25,10 @@ bash "$root/example/db.sh" mpusx
 rm -rf "$site"
 mkdir -p "$site/bin" "$run"
 cp "$root"/example/{web.config,Default.aspx,Logoff.aspx} "$site/"
-for dir in "$root"/00*/bin/Debug/net48 "$root"/stubs/*/bin/Debug/net48; do cp "$dir"/*.dll "$site/bin/"; done
+for dir in "$root"/ZalneLix.MPUS-X*/bin/Debug/net48 "$root"/stubs/*/bin/Debug/net48; do cp "$dir"/*.dll "$site/bin/"; done
 module=$site/DesktopModules/ZalneLix.MPUS-Xtreme
 mkdir -p "$module"
-find "$root/006_ZalneLixMPUSX" -mindepth 1 -maxdepth 1 ! -name src ! -name bin ! -name obj ! -name '*.csproj' \
+find "$root/ZalneLix.MPUS-X" -mindepth 1 -maxdepth 1 ! -name src ! -name bin ! -name obj ! -name '*.csproj' \
   -exec cp -rt "$module" {} +
 
 MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$site" /socket=tcp:127.0.0.1:9000 \
