@@ -575,8 +575,7 @@ namespace ZalneLix.MPUS.X.Engine
 
         public IDataReader CheckDuplicatedUser()
         {
-            IDataReader reader = DataProvider.Instance().CheckDuplicatedUser();
-            return reader;
+            return DataProvider.Instance().CheckDuplicatedUser();
         }
 
         /// <summary>
@@ -1722,12 +1721,11 @@ namespace ZalneLix.MPUS.X.Engine
 
                 foreach (RoleGroupInfo roleGroupInfo in groupList)
                 {
-                    RoleGroupInfo rI = roleGroupInfo;
                     // Groups are matched by name. Any group missing from the originals list is
                     // treated as pulled in and deleted.
                     if (!daneWsa2.Contains(roleGroupInfo.RoleGroupName))
                     {
-                        RoleProvider.Instance().DeleteRoleGroup(rI);
+                        RoleProvider.Instance().DeleteRoleGroup(roleGroupInfo);
                     }
                 }
 
@@ -2285,7 +2283,7 @@ namespace ZalneLix.MPUS.X.Engine
                 {
                     nPortal = new PortalInfo();
 
-                    nPortal.PortalID = Convert.ToInt32(Convert.ToInt32(Null.SetNull(dr["PortalID"], nPortal.PortalID)));
+                    nPortal.PortalID = Convert.ToInt32(Null.SetNull(dr["PortalID"], nPortal.PortalID));
                     nPortal.PortalName = Convert.ToString(Null.SetNull(dr["PortalName"], nPortal.PortalName));
                     nPortal.LogoFile = Convert.ToString(Null.SetNull(dr["LogoFile"], nPortal.LogoFile));
                     nPortal.FooterText = Convert.ToString(Null.SetNull(dr["FooterText"], nPortal.FooterText));
@@ -2304,8 +2302,7 @@ namespace ZalneLix.MPUS.X.Engine
                     nPortal.Description = Convert.ToString(Null.SetNull(dr["Description"], nPortal.Description));
                     nPortal.KeyWords = Convert.ToString(Null.SetNull(dr["KeyWords"], nPortal.KeyWords));
                     nPortal.BackgroundFile = Convert.ToString(Null.SetNull(dr["BackGroundFile"], nPortal.BackgroundFile));
-                    Guid nGUID = new Guid(Convert.ToString(Null.SetNull(dr["GUID"], nPortal.GUID)));
-                    nPortal.GUID = nGUID;
+                    nPortal.GUID = new Guid(Convert.ToString(Null.SetNull(dr["GUID"], nPortal.GUID)));
                     nPortal.PaymentProcessor = Convert.ToString(Null.SetNull(dr["PaymentProcessor"], nPortal.PaymentProcessor));
                     nPortal.ProcessorUserId = Convert.ToString(Null.SetNull(dr["ProcessorUserId"], nPortal.ProcessorUserId));
                     nPortal.ProcessorPassword = Convert.ToString(Null.SetNull(dr["ProcessorPassword"], nPortal.ProcessorPassword));
@@ -2348,8 +2345,7 @@ namespace ZalneLix.MPUS.X.Engine
 
         public static IShareInfo FillShareInfo(IDataReader dr)
         {
-            ShareInfo shareEntry = new ShareInfo(dr);
-            return shareEntry;
+            return new ShareInfo(dr);
         }
 
 
