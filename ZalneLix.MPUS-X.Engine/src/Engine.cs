@@ -161,7 +161,7 @@ namespace ZalneLix.MPUS.X.Engine
             }
 
             ZalneLix_MPUS_X_PortalAliasController controller = new ZalneLix_MPUS_X_PortalAliasController();
-            ArrayList PortalAlias_ = new ArrayList();
+            ArrayList aliasList = new ArrayList();
             for (int i = 0; i < PortalList.Count; i++)
             {
                 IDataReader dr = DataProvider.Instance().PoralAliasList((int)PortalList[i]);
@@ -172,10 +172,10 @@ namespace ZalneLix.MPUS.X.Engine
                     string Alias = dr["HTTPAlias"].ToString();
 
                     bool IsShared = false;
-                    ZalneLix_MPUS_X_PortalAliasInfo itemController = controller.GetItem_ByPortalAliasID(AliasID);
-                    if (itemController != null)
+                    ZalneLix_MPUS_X_PortalAliasInfo aliasInfo = controller.GetItem_ByPortalAliasID(AliasID);
+                    if (aliasInfo != null)
                     {
-                        IsShared = itemController.IsAliasShared;
+                        IsShared = aliasInfo.IsAliasShared;
                     }
 
                     if (IsShared)
@@ -184,13 +184,13 @@ namespace ZalneLix.MPUS.X.Engine
                         ht["AliasID"] = AliasID;
                         ht["PortalID"] = PortalID;
                         ht["Alias"] = Alias;
-                        PortalAlias_.Add(ht);
+                        aliasList.Add(ht);
                     }
 
                 }
                 dr.Close();
             }
-            return PortalAlias_;
+            return aliasList;
         }
 
         /// <summary>
@@ -221,8 +221,8 @@ namespace ZalneLix.MPUS.X.Engine
            
 
             ZalneLix_MPUS_X_PortalAliasController controller = new ZalneLix_MPUS_X_PortalAliasController();
-            ArrayList yourPortals = new ArrayList();
-            ArrayList otherPortals = new ArrayList();
+            ArrayList aliasList = new ArrayList();
+            ArrayList otherAliases = new ArrayList();
             for (int i = 0; i < PortalList.Count; i++)
             {
                 IDataReader dr = DataProvider.Instance().PoralAliasList((int)PortalList[i]);
@@ -233,10 +233,10 @@ namespace ZalneLix.MPUS.X.Engine
                     string Alias = dr["HTTPAlias"].ToString();
 
                     bool IsShared = false;
-                    ZalneLix_MPUS_X_PortalAliasInfo itemController = controller.GetItem_ByPortalAliasID(AliasID);
-                    if (itemController != null)
+                    ZalneLix_MPUS_X_PortalAliasInfo aliasInfo = controller.GetItem_ByPortalAliasID(AliasID);
+                    if (aliasInfo != null)
                     {
-                        IsShared = itemController.IsAliasShared;
+                        IsShared = aliasInfo.IsAliasShared;
                     }
 
                     if (IsShared)
@@ -251,7 +251,7 @@ namespace ZalneLix.MPUS.X.Engine
                             ht["PortalID"] = PortalID;
                             ht["Alias"] = Alias;
 
-                            otherPortals.Add(ht);
+                            otherAliases.Add(ht);
                         }
                         else
                         {
@@ -260,15 +260,15 @@ namespace ZalneLix.MPUS.X.Engine
                             ht["PortalID"] = PortalID;
                             ht["Alias"] = Alias;
                           
-                            yourPortals.Add(ht);
+                            aliasList.Add(ht);
                         }
                     }
 
                 }
                 dr.Close();
             }
-            yourPortals.AddRange(otherPortals);
-            return yourPortals;
+            aliasList.AddRange(otherAliases);
+            return aliasList;
         }
 
 
@@ -306,8 +306,8 @@ namespace ZalneLix.MPUS.X.Engine
 
 
             ZalneLix_MPUS_X_PortalAliasController controller = new ZalneLix_MPUS_X_PortalAliasController();
-            ArrayList yourPortals = new ArrayList();
-            ArrayList otherPortals = new ArrayList();
+            ArrayList aliasList = new ArrayList();
+            ArrayList otherAliases = new ArrayList();
             for (int i = 0; i < PortalList.Count; i++)
             {
                 IDataReader dr = DataProvider.Instance().PoralAliasList((int)PortalList[i]);
@@ -318,10 +318,10 @@ namespace ZalneLix.MPUS.X.Engine
                     string Alias = dr["HTTPAlias"].ToString();
 
                     bool IsShared = false;
-                    ZalneLix_MPUS_X_PortalAliasInfo itemController = controller.GetItem_ByPortalAliasID(AliasID);
-                    if (itemController != null)
+                    ZalneLix_MPUS_X_PortalAliasInfo aliasInfo = controller.GetItem_ByPortalAliasID(AliasID);
+                    if (aliasInfo != null)
                     {
-                        IsShared = itemController.IsAliasShared;
+                        IsShared = aliasInfo.IsAliasShared;
                     }
 
                     if (IsShared)
@@ -333,7 +333,7 @@ namespace ZalneLix.MPUS.X.Engine
                             ht["PortalID"] = PortalID;
                             ht["Alias"] = Alias;
 
-                            otherPortals.Add(ht);
+                            otherAliases.Add(ht);
                         }
                         else
                         {
@@ -342,15 +342,15 @@ namespace ZalneLix.MPUS.X.Engine
                             ht["PortalID"] = PortalID;
                             ht["Alias"] = Alias;
 
-                            yourPortals.Add(ht);
+                            aliasList.Add(ht);
                         }
                     }
 
                 }
                 dr.Close();
             }
-            yourPortals.AddRange(otherPortals);
-            return yourPortals;
+            aliasList.AddRange(otherAliases);
+            return aliasList;
         }
 
         public ArrayList PortalInSAList(int SharedAreaID)
@@ -699,7 +699,7 @@ namespace ZalneLix.MPUS.X.Engine
             if (!roleInfo.AutoAssignment)
             {
 
-                bool rr = false;
+                bool roleShared = false;
                 IDataReader reader = this.RoleInSharedAreaGet(portalId);
 
                 while (reader.Read())
@@ -715,13 +715,13 @@ namespace ZalneLix.MPUS.X.Engine
                                 // Closing inside the loop and again after it relies on a second
                                 // Close being harmless for this reader.
                                 reader.Close();
-                                rr = true;
+                                roleShared = true;
                                 break;
                             }
                             else
                             {
                                 reader.Close();
-                                rr = false;
+                                roleShared = false;
                                 break;
                             }
                         }
@@ -729,7 +729,7 @@ namespace ZalneLix.MPUS.X.Engine
 
                 }
                 reader.Close();
-                if (!rr)
+                if (!roleShared)
                 {
                     ArrayList areaList = this.SharedAreaList(portalId);
 
@@ -798,8 +798,8 @@ namespace ZalneLix.MPUS.X.Engine
                 int pid = int.Parse(dr["PortalID"].ToString());
                 if (pid != PortalID)
                 {
-                    RoleInfo xOryginalRoleInfo = RoleProvider.Instance().GetRole(pid, RoleName);
-                    if (xOryginalRoleInfo != null)
+                    RoleInfo roleInfo = RoleProvider.Instance().GetRole(pid, RoleName);
+                    if (roleInfo != null)
                     {
                         dr.Close();
                         return 0;
@@ -1017,7 +1017,7 @@ namespace ZalneLix.MPUS.X.Engine
         public string[] getAllUserRoles(int userId, int portalId)
         {
             ArrayList  PortalList = new ArrayList();
-            var PortalList2 = new ArrayList();
+            var SharingPortalList = new ArrayList();
             int orgPortalId = this.GetOryginalPortalID(userId);
 
             if (orgPortalId == -1)
@@ -1040,13 +1040,13 @@ namespace ZalneLix.MPUS.X.Engine
                     // types or null throw.
                     int shareUserInRole = (int)reader["ShareUserInRole"];
                     if (shareUserInRole == 1)
-                        PortalList2.Add(PortalID);
+                        SharingPortalList.Add(PortalID);
                     else
                     {
                         // A portal that does not share user-in-role still adds its own roles when
                         // it is the requested portal.
                         if (portalId == PortalID)
-                            PortalList2.Add(PortalID);
+                            SharingPortalList.Add(PortalID);
                     }
                 }
                 reader.Close();
@@ -1058,9 +1058,9 @@ namespace ZalneLix.MPUS.X.Engine
             ArrayList rolesList = new ArrayList(oRoleController.GetRolesByUser(userId, portalId));
             // usersInRoles is filled but never returned here; only the names are returned.
             var usersInRoles = oRoleController.GetUserRoles(orgPortalId, userId);
-            for (int i = 0; i < PortalList2.Count; i++)
+            for (int i = 0; i < SharingPortalList.Count; i++)
             {
-                ArrayList roleList = oRoleController.GetUserRoles((int)PortalList2[i], userId);
+                ArrayList roleList = oRoleController.GetUserRoles((int)SharingPortalList[i], userId);
 
                 foreach (UserRoleInfo roleInfo in roleList)
                 {
@@ -1074,11 +1074,11 @@ namespace ZalneLix.MPUS.X.Engine
 
             // GetRolesByUser plus added names are assumed to be strings; the (string) cast throws
             // otherwise.
-            string[] ls = new string[rolesList.Count];
+            string[] roleNames = new string[rolesList.Count];
             for (int i = 0; i < rolesList.Count; i++)
-                ls[i] = (string)rolesList[i];
+                roleNames[i] = (string)rolesList[i];
            
-            return ls;
+            return roleNames;
         }
 
         public string[] getAllUserRoles(string userName, int portalId)
@@ -1101,7 +1101,7 @@ namespace ZalneLix.MPUS.X.Engine
          public ArrayList getAllUserRolesArray(int userId, int portalId)
         {
             ArrayList PortalList = new ArrayList();
-            var PortalList2 = new ArrayList();
+            var SharingPortalList = new ArrayList();
             int orgPortalId = this.GetOryginalPortalID(userId);
 
             if (orgPortalId == -1)
@@ -1119,11 +1119,11 @@ namespace ZalneLix.MPUS.X.Engine
                 {
                     int shareUserInRole = (int)reader["ShareUserInRole"];
                     if (shareUserInRole == 1)
-                        PortalList2.Add(PortalID);
+                        SharingPortalList.Add(PortalID);
                     else
                     {
                         if (portalId == PortalID)
-                            PortalList2.Add(PortalID);
+                            SharingPortalList.Add(PortalID);
                     }
                 }
                 reader.Close();
@@ -1134,9 +1134,9 @@ namespace ZalneLix.MPUS.X.Engine
 
             ArrayList rolesList = new ArrayList(oRoleController.GetRolesByUser(userId, portalId));
             var usersInRoles = oRoleController.GetUserRoles(portalId, userId);
-            for (int i = 0; i < PortalList2.Count; i++)
+            for (int i = 0; i < SharingPortalList.Count; i++)
             {
-                ArrayList roleList = oRoleController.GetUserRoles((int)PortalList2[i], userId);
+                ArrayList roleList = oRoleController.GetUserRoles((int)SharingPortalList[i], userId);
 
                 foreach (UserRoleInfo roleInfo in roleList)
                 {
@@ -1256,10 +1256,10 @@ namespace ZalneLix.MPUS.X.Engine
                 bool add = false;
                 for(int j = 0; j < roleList.Count; j++)
                 {
-                    int hs = int.Parse(ht["RoleId"].ToString());
-                    int dr = int.Parse(roleList[j].ToString());
+                    int roleId = int.Parse(ht["RoleId"].ToString());
+                    int selectedRoleId = int.Parse(roleList[j].ToString());
 
-                    if (hs == dr)
+                    if (roleId == selectedRoleId)
                     {
                         add = true;
                     }
@@ -1391,13 +1391,13 @@ namespace ZalneLix.MPUS.X.Engine
                 {
                     if ((int)portalList[i] != PortalID)
                     {
-                        int sharePortalId2 = (int)portalList[i];
+                        int pid = (int)portalList[i];
 
                         ArrayList rolesList = this.GetRoleOryginalList(PortalID);
                         for (int j = 0; j < rolesList.Count; j++)
                         {
                             string RoleName = rolesList[j].ToString();
-                            RoleInfo roleInfo = RoleProvider.Instance().GetRole(sharePortalId2, RoleName);
+                            RoleInfo roleInfo = RoleProvider.Instance().GetRole(pid, RoleName);
 
                             if (roleInfo != null)
                             {
@@ -1406,7 +1406,7 @@ namespace ZalneLix.MPUS.X.Engine
                                             int RoleID = this.OryginalRoleID(PortalID, RoleName);
                                             if (RoleID != -1)
                                             {
-                                                this.ShareUserInSelectedRole(roleInfo, PortalID, sharePortalId2, SharedAreaID);
+                                                this.ShareUserInSelectedRole(roleInfo, PortalID, pid, SharedAreaID);
                                                 DataProvider.Instance().RoleInSharedAreaUpdate(RoleName, PortalID, 1, RoleID, 1);
                                             }
                                         }
@@ -1463,13 +1463,13 @@ namespace ZalneLix.MPUS.X.Engine
             ArrayList portalList = this.PortalInSAList(SharedAreaID);
             for (int i = 0; i < portalList.Count; i++)
             {
-                int num = (int)portalList[i];
-                if (num != PortalID)
+                int pid = (int)portalList[i];
+                if (pid != PortalID)
                 {
-                    IDataReader reader = DataProvider.Instance().PortalSettingsGet(num);
-                    XPortalSettings xPortalSettings = new XPortalSettings(reader, num);
+                    IDataReader reader = DataProvider.Instance().PortalSettingsGet(pid);
+                    XPortalSettings xPortalSettings = new XPortalSettings(reader, pid);
                     reader.Close();
-                        ArrayList rolesList = this.GetRoleOryginalList(num);
+                        ArrayList rolesList = this.GetRoleOryginalList(pid);
                         for (int j = 0; j < rolesList.Count; j++)
                         {
                             string RoleName = rolesList[j].ToString();
@@ -1477,9 +1477,9 @@ namespace ZalneLix.MPUS.X.Engine
 
                             if (roleInfo != null)
                             {
-                                if (!roleInfo.AutoAssignment && OryginalRoleShared(num, RoleName))
+                                if (!roleInfo.AutoAssignment && OryginalRoleShared(pid, RoleName))
                                 {
-                                        this.ShareUserInSelectedRole(roleInfo, num, PortalID, SharedAreaID);
+                                        this.ShareUserInSelectedRole(roleInfo, pid, PortalID, SharedAreaID);
                                 }
                             }
                         }
@@ -1498,16 +1498,16 @@ namespace ZalneLix.MPUS.X.Engine
                 ArrayList portalList = this.PortalInSAList(areaID);
                 for (int j = 0; j < portalList.Count; j++)
                 {
-                    int sharePortalId2 = (int)portalList[j];
-                    if (sharePortalId2 != PortalID)
+                    int pid = (int)portalList[j];
+                    if (pid != PortalID)
                     {
-                        RoleInfo roleInfo = RoleProvider.Instance().GetRole(sharePortalId2, RoleName);
+                        RoleInfo roleInfo = RoleProvider.Instance().GetRole(pid, RoleName);
 
                         if (roleInfo != null)
                         {
                             if (!roleInfo.AutoAssignment)
                             {
-                                    this.ShareUserInSelectedRoleBulkRemove(roleInfo, PortalID, sharePortalId2);
+                                    this.ShareUserInSelectedRoleBulkRemove(roleInfo, PortalID, pid);
                                 
                             }
                         }
@@ -1536,16 +1536,16 @@ namespace ZalneLix.MPUS.X.Engine
                 ArrayList portalList = this.PortalInSAList(areaID);
                 for (int j = 0; j < portalList.Count; j++)
                 {
-                    int sharePortalId2 = (int)portalList[j];
-                    if (sharePortalId2 != PortalID)
+                    int pid = (int)portalList[j];
+                    if (pid != PortalID)
                     {
-                        RoleInfo roleInfo = RoleProvider.Instance().GetRole(sharePortalId2, RoleName);
+                        RoleInfo roleInfo = RoleProvider.Instance().GetRole(pid, RoleName);
 
                         if (roleInfo != null)
                         {
                             if (!roleInfo.AutoAssignment)
                             {
-                                    this.ShareUserInSelectedRole(roleInfo, PortalID, sharePortalId2, areaID);
+                                    this.ShareUserInSelectedRole(roleInfo, PortalID, pid, areaID);
                             }
                         }
                     }
@@ -1568,20 +1568,20 @@ namespace ZalneLix.MPUS.X.Engine
 
             for (int m = 0; m < portalList.Count; m++)
             {
-                int sharePortalId2 = (int)portalList[m];
-                if (sharePortalId2 != PortalID)
+                int pid = (int)portalList[m];
+                if (pid != PortalID)
                 {
                     ArrayList rolesList = this.GetRoleOryginalList(PortalID);
                     for (int j = 0; j < rolesList.Count; j++)
                     {
                         string RoleName = rolesList[j].ToString();
-                        RoleInfo roleInfo = RoleProvider.Instance().GetRole(sharePortalId2, RoleName);
+                        RoleInfo roleInfo = RoleProvider.Instance().GetRole(pid, RoleName);
 
                         if (roleInfo != null)
                         {
                             if (!roleInfo.AutoAssignment)
                             {
-                                    this.ShareUserInSelectedRoleBulkRemove(roleInfo, PortalID, sharePortalId2);
+                                    this.ShareUserInSelectedRoleBulkRemove(roleInfo, PortalID, pid);
                               
                             }
                         }
@@ -1607,14 +1607,14 @@ namespace ZalneLix.MPUS.X.Engine
 
         public ArrayList SharedAreaNameList(int PortalID)
         {
-            ArrayList SharedAreaList = new ArrayList();
+            ArrayList SharedAreaNameList = new ArrayList();
             IDataReader reader = this.AssignedSharedAreaGet(PortalID);
             while (reader.Read())
             {
-                SharedAreaList.Add(reader["Name"].ToString());
+                SharedAreaNameList.Add(reader["Name"].ToString());
             }
             reader.Close();
-            return SharedAreaList;
+            return SharedAreaNameList;
         }
 
         /// <summary>
@@ -1670,7 +1670,7 @@ namespace ZalneLix.MPUS.X.Engine
 
                 RoleProvider roleprovider = RoleProvider.Instance();
                 ArrayList roleList = roleprovider.GetRoles(PortalID);
-                ArrayList daneWsa = new ArrayList();
+                ArrayList oryginalRoleNames = new ArrayList();
 
                 IDataReader roleReader = DataProvider.Instance().RoleInSharedAreaGet(PortalID);
                 while (roleReader.Read())
@@ -1682,7 +1682,7 @@ namespace ZalneLix.MPUS.X.Engine
                     // int.Parse here throws on a DBNull SharedUsersRole, although CheckRoleShared
                     // and ShareUsersInRole treat that column as nullable.
                     int SharedUsersRole = int.Parse(roleReader["SharedUsersRole"].ToString());
-                    daneWsa.Add(RoleName);
+                    oryginalRoleNames.Add(RoleName);
                 }
                 roleReader.Close();
 
@@ -1692,7 +1692,7 @@ namespace ZalneLix.MPUS.X.Engine
                     // Roles recorded as this portal's own originals are kept and only lose the
                     // memberships added through the area. Roles that are not recorded were pulled
                     // in from other portals and are deleted.
-                    if (!daneWsa.Contains(roleInfo.RoleName))
+                    if (!oryginalRoleNames.Contains(roleInfo.RoleName))
                     {
                         RoleProvider.Instance().DeleteRole(PortalID, ref rI);
                     }
@@ -1706,24 +1706,24 @@ namespace ZalneLix.MPUS.X.Engine
 
 
                 ArrayList groupList = roleprovider.GetRoleGroups(PortalID);
-                ArrayList daneWsa2 = new ArrayList();
+                ArrayList oryginalGroupNames = new ArrayList();
 
-                IDataReader groupSharingList = DataProvider.Instance().GroupInSharedArea_Get(PortalID);
-                while (groupSharingList.Read())
+                IDataReader groupReader = DataProvider.Instance().GroupInSharedArea_Get(PortalID);
+                while (groupReader.Read())
                 {
-                    string GroupName = groupSharingList["GroupName"].ToString();
-                    int PortalId = int.Parse(groupSharingList["PortalId"].ToString());
-                    int SharedGroup = int.Parse(groupSharingList["SharedGroup"].ToString());
-                    int GroupId = int.Parse(groupSharingList["GroupId"].ToString());
-                    daneWsa2.Add(GroupName);
+                    string GroupName = groupReader["GroupName"].ToString();
+                    int PortalId = int.Parse(groupReader["PortalId"].ToString());
+                    int SharedGroup = int.Parse(groupReader["SharedGroup"].ToString());
+                    int GroupId = int.Parse(groupReader["GroupId"].ToString());
+                    oryginalGroupNames.Add(GroupName);
                 }
-                groupSharingList.Close();
+                groupReader.Close();
 
                 foreach (RoleGroupInfo roleGroupInfo in groupList)
                 {
                     // Groups are matched by name. Any group missing from the originals list is
                     // treated as pulled in and deleted.
-                    if (!daneWsa2.Contains(roleGroupInfo.RoleGroupName))
+                    if (!oryginalGroupNames.Contains(roleGroupInfo.RoleGroupName))
                     {
                         RoleProvider.Instance().DeleteRoleGroup(roleGroupInfo);
                     }
@@ -1882,8 +1882,8 @@ namespace ZalneLix.MPUS.X.Engine
 
         public bool IsOryginalGroupDataSaved(int portalID)
         {
-            ArrayList rolesList = this.GetGroupList(portalID);
-            if (rolesList.Count == 0) return false;
+            ArrayList groupList = this.GetGroupList(portalID);
+            if (groupList.Count == 0) return false;
             else return true;
 
         }
@@ -2007,20 +2007,20 @@ namespace ZalneLix.MPUS.X.Engine
         /// </summary>
         public void ShareRoleGroup(ArrayList groupList, int portalId, int SharedAreaID)
         {
-            ArrayList dataList = new ArrayList();
+            ArrayList selectedGroupList = new ArrayList();
             for (int i = 0; i < groupList.Count; i++)
             {
-                dataList.Add(this.GetMpusRoleGroupInfo(int.Parse(groupList[i].ToString())));
+                selectedGroupList.Add(this.GetMpusRoleGroupInfo(int.Parse(groupList[i].ToString())));
             }
 
-            ArrayList groupList2 = GetGroupList(portalId);
+            ArrayList portalGroupList = GetGroupList(portalId);
 
-            for (int i = 0; i < groupList2.Count; i++)
+            for (int i = 0; i < portalGroupList.Count; i++)
             {
                 bool add = false;
-                for (int j = 0; j < dataList.Count; j++)
+                for (int j = 0; j < selectedGroupList.Count; j++)
                 {
-                    if (((MpusGroupInfo)groupList2[i]).GroupId == ((MpusGroupInfo)dataList[j]).GroupId)
+                    if (((MpusGroupInfo)portalGroupList[i]).GroupId == ((MpusGroupInfo)selectedGroupList[j]).GroupId)
                     {
                         add = true;
                     }
@@ -2028,14 +2028,14 @@ namespace ZalneLix.MPUS.X.Engine
 
                 // Only groups not yet shared are processed. Each is flagged shared, added for the
                 // area, and its roles are shared into every area of the owning portal.
-                if (((MpusGroupInfo)groupList2[i]).SharedGroup == 0 & add)
+                if (((MpusGroupInfo)portalGroupList[i]).SharedGroup == 0 & add)
                 {
-                    this.SetOryginalGroupData(((MpusGroupInfo)groupList2[i]).PortalId, ((MpusGroupInfo)groupList2[i]).GroupId, 1, SharedAreaID);
-                    DataProvider.Instance().ZalneLix_MPUS_X_SharedGroupsAdd(((MpusGroupInfo)groupList2[i]).PortalId, ((MpusGroupInfo)groupList2[i]).GroupId, SharedAreaID);
-                    ArrayList areaList = SharedAreaList(((MpusGroupInfo)groupList2[i]).PortalId);
+                    this.SetOryginalGroupData(((MpusGroupInfo)portalGroupList[i]).PortalId, ((MpusGroupInfo)portalGroupList[i]).GroupId, 1, SharedAreaID);
+                    DataProvider.Instance().ZalneLix_MPUS_X_SharedGroupsAdd(((MpusGroupInfo)portalGroupList[i]).PortalId, ((MpusGroupInfo)portalGroupList[i]).GroupId, SharedAreaID);
+                    ArrayList areaList = SharedAreaList(((MpusGroupInfo)portalGroupList[i]).PortalId);
                     foreach (int sharedAreaId in areaList)
                     {
-                        this.SetAssignRolesFromGroup(((MpusGroupInfo)groupList2[i]).GroupId, ((MpusGroupInfo)groupList2[i]).PortalId, sharedAreaId);
+                        this.SetAssignRolesFromGroup(((MpusGroupInfo)portalGroupList[i]).GroupId, ((MpusGroupInfo)portalGroupList[i]).PortalId, sharedAreaId);
                     }
                 }
 
@@ -2101,9 +2101,9 @@ namespace ZalneLix.MPUS.X.Engine
         {
             RoleProvider roleProvider = RoleProvider.Instance();
 
-            RoleGroupInfo roleGroup2 = roleProvider.GetRoleGroup(mainPortalID, groupID);
+            RoleGroupInfo mainRoleGroup = roleProvider.GetRoleGroup(mainPortalID, groupID);
 
-            if (roleGroup2 == null)
+            if (mainRoleGroup == null)
                 return;
 
             ArrayList PortalList = this.GetPortalsWithSA(sharedAreaID);
@@ -2114,12 +2114,12 @@ namespace ZalneLix.MPUS.X.Engine
                 if (pid != mainPortalID)
                 {
                     DotNetNuke.Security.Membership.Data.DataProvider prov = DotNetNuke.Security.Membership.Data.DataProvider.Instance();
-                    RoleGroupInfo roleGroup = roleProvider.GetRoleGroup(pid, GetRoleGroupId(roleGroup2.RoleGroupName, pid));
+                    RoleGroupInfo roleGroup = roleProvider.GetRoleGroup(pid, GetRoleGroupId(mainRoleGroup.RoleGroupName, pid));
                     if (roleGroup == null)
-                        prov.AddRoleGroup(pid, roleGroup2.RoleGroupName, roleGroup2.Description, UserController.GetCurrentUserInfo().UserID);
+                        prov.AddRoleGroup(pid, mainRoleGroup.RoleGroupName, mainRoleGroup.Description, UserController.GetCurrentUserInfo().UserID);
                     // Re-read after the add so the new group's ID is used. It is null if the add
                     // failed, which throws below.
-                    roleGroup = roleProvider.GetRoleGroup(pid, GetRoleGroupId(roleGroup2.RoleGroupName, pid));
+                    roleGroup = roleProvider.GetRoleGroup(pid, GetRoleGroupId(mainRoleGroup.RoleGroupName, pid));
                     RoleInfo roleInfo = roleProvider.GetRole(pid, RoleName);
                     if (roleInfo != null)
                     {
@@ -2519,22 +2519,22 @@ namespace ZalneLix.MPUS.X.Engine
         /// </summary>
         private void AutoAssignmentRole(int userID, int saPortalID)
         {
-            int portalId = this.GetOryginalPortalID(userID);
+            int orgPortalId = this.GetOryginalPortalID(userID);
             ArrayList Roles = RoleProvider.Instance().GetRoles(saPortalID);
             
             foreach (RoleInfo roleInfo in Roles)
             {
-                bool autoAssigh = false;
-                if (portalId == -1)
+                bool autoAssign = false;
+                if (orgPortalId == -1)
                 {
-                    autoAssigh = roleInfo.AutoAssignment;
+                    autoAssign = roleInfo.AutoAssignment;
                 }
                 else
                 {
-                    autoAssigh = this.IsRoleExist(portalId, userID, roleInfo) && roleInfo.AutoAssignment;
+                    autoAssign = this.IsRoleExist(orgPortalId, userID, roleInfo) && roleInfo.AutoAssignment;
                 }
 
-                if (autoAssigh)
+                if (autoAssign)
                     this.AddUserRole(saPortalID, userID, roleInfo.RoleID, DotNetNuke.Common.Utilities.Null.NullDate, DotNetNuke.Common.Utilities.Null.NullDate, RoleStatus.Approved);
             }
         }
@@ -2826,7 +2826,7 @@ namespace ZalneLix.MPUS.X.Engine
 
         private ArrayList GetSharedRoleList(int PortalID)
         {
-            ArrayList RoleOryginalList = new ArrayList();
+            ArrayList SharedRoleList = new ArrayList();
 
             IDataReader reader = DataProvider.Instance().RoleInSharedAreaGet(PortalID);
             while (reader.Read())
@@ -2834,11 +2834,11 @@ namespace ZalneLix.MPUS.X.Engine
                 int SharedRole = int.Parse(reader["SharedRole"].ToString());
                 if (SharedRole == 1)
                 {
-                    RoleOryginalList.Add(reader["RoleName"].ToString());
+                    SharedRoleList.Add(reader["RoleName"].ToString());
                 }
             }
             reader.Close();
-            return RoleOryginalList;
+            return SharedRoleList;
         }
 
 
@@ -2851,16 +2851,15 @@ namespace ZalneLix.MPUS.X.Engine
         {
             ArrayList users = RoleProvider.Instance().GetUsersByRoleName(portalId, roleName);
 
-            IDataReader UsersList = DataProvider.Instance().GetOryginalUserData(mainPortalId);
-            ArrayList usersList = new ArrayList();
-            while (UsersList.Read())
+            IDataReader reader = DataProvider.Instance().GetOryginalUserData(mainPortalId);
+            while (reader.Read())
             {
-                int userId = int.Parse(UsersList["UserID"].ToString());
+                int userId = int.Parse(reader["UserID"].ToString());
 
                 UserInfo user = MembershipProvider.Instance().GetUser(portalId, userId, false);
                 this.AutoAssignUser(user, roleID, portalId);
                 }
-            UsersList.Close();
+            reader.Close();
             }
 
         private void AutoAssignUser(UserInfo user, int roleID, int portalId)
