@@ -821,7 +821,7 @@ namespace ZalneLix.MPUS.X.Engine
             while (reader.Read())
             {
                 sharedAreaID = int.Parse(reader["SharedAreaID"].ToString());
-                this.AddRolesToPortall(RoleID, sharedAreaID, PortalID);
+                this.AddRoleToPortals(RoleID, sharedAreaID, PortalID);
                 RoleProvider prov = RoleProvider.Instance();
                 // The role is re-read each pass. If it has no group, the RoleGroupID given to
                 // ShareGroup will not match a group and ShareGroup returns early.
@@ -837,7 +837,7 @@ namespace ZalneLix.MPUS.X.Engine
             while (reader.Read())
             {
                 int SharedAreaID = int.Parse(reader["SharedAreaID"].ToString());
-                this.AddRolesToPortall(RoleID, SharedAreaID, PortalID);
+                this.AddRoleToPortals(RoleID, SharedAreaID, PortalID);
                 RoleProvider prov = RoleProvider.Instance();
                 RoleInfo info = prov.GetRole(PortalID, RoleID);
                 this.ShareGroup(PortalID, info.RoleGroupID, RoleName, SharedAreaID, true);
@@ -851,7 +851,7 @@ namespace ZalneLix.MPUS.X.Engine
             while (reader.Read())
             {
                 int SharedAreaID = int.Parse(reader["SharedAreaID"].ToString());
-                this.RemoveRolesFromPortall(RoleID, SharedAreaID, PortalID, RoleName);
+                this.RemoveRoleFromPortals(RoleID, SharedAreaID, PortalID, RoleName);
             }
             reader.Close();
         }
@@ -2158,7 +2158,7 @@ namespace ZalneLix.MPUS.X.Engine
             {
                 this.ShareRoleRemove(portalID, roleInfo.RoleID, roleInfo.RoleName);
                 if(settings)
-                    this.RoleInSharedArea(roleInfo);
+                    this.RoleInSharedAreaReset(roleInfo);
             }
 
             IDataReader reader = DataProvider.Instance().GroupInSharedArea_GetByGroup(groupID);
@@ -2177,7 +2177,7 @@ namespace ZalneLix.MPUS.X.Engine
             reader.Close();
         }
 
-        private void RoleInSharedArea(RoleInfo roleInfo)
+        private void RoleInSharedAreaReset(RoleInfo roleInfo)
         {   
                       
             DataProvider.Instance().RoleInSharedAreaUpdate(roleInfo.RoleName, roleInfo.PortalID, 0, roleInfo.RoleID, 0);
@@ -2877,7 +2877,7 @@ namespace ZalneLix.MPUS.X.Engine
         /// Copies one role by name into the other portals of the area that lack it. The copy has
         /// zero fees and no group, and keeps status and security mode.
         /// </summary>
-        private void AddRolesToPortall(int roleId, int sharedAreaID, int mainPortalId)
+        private void AddRoleToPortals(int roleId, int sharedAreaID, int mainPortalId)
         {
             RoleProvider roleProvider = RoleProvider.Instance();
             RoleInfo roleInfo = roleProvider.GetRole(mainPortalId, roleId);
@@ -2952,7 +2952,7 @@ namespace ZalneLix.MPUS.X.Engine
         /// Deletes the copies in receiving portals unless the role is recorded there as an
         /// original. Errors for each portal are ignored so the loop continues.
         /// </summary>
-        private void RemoveRolesFromPortall(int roleId, int sharedAreaID, int mainPortalId, string roleName)
+        private void RemoveRoleFromPortals(int roleId, int sharedAreaID, int mainPortalId, string roleName)
         {
 
             ArrayList portalList = this.GetPortalsWithSA(sharedAreaID);
@@ -2989,7 +2989,7 @@ namespace ZalneLix.MPUS.X.Engine
 
                 if (SharedRole == 1)
                 {
-                    this.RemoveRolesFromPortall(RoleId, SharedAreaID, PortalID, RoleName);
+                    this.RemoveRoleFromPortals(RoleId, SharedAreaID, PortalID, RoleName);
                 }
             }
             reader2.Close();
@@ -3021,7 +3021,7 @@ namespace ZalneLix.MPUS.X.Engine
                     DataProvider.Instance().RoleInSharedAreaUpdate(RoleName, PortalId, CheckExistRole(RoleName, PortalID), RoleId, SharedUsersRole);                    
                 }
 
-                 this.AddRolesToPortall(RoleId, SharedAreaID, PortalId);
+                 this.AddRoleToPortals(RoleId, SharedAreaID, PortalId);
                 
 
             }
