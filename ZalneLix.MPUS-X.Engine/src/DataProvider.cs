@@ -145,7 +145,7 @@ namespace ZalneLix.MPUS.X.Engine
 		public abstract int ZalneLix_MPUS_X_SharedRolesCountAll();
 		public abstract IDataReader ZalneLix_MPUS_X_SharedRolesGetAll();
 		public abstract void ZalneLix_MPUS_X_SharedRolesDeleteAll();
-		public abstract void ZalneLix_MPUS_X_SharedRolesDeleteBySaAndPortal(int SharedRoleId, int PortalId);
+		public abstract void ZalneLix_MPUS_X_SharedRolesDeleteBySaAndPortal(int SharedAreaId, int PortalId);
 		public abstract int ZalneLix_MPUS_X_SharedRolesCountByPortalId(int portalId);
 
 		public abstract IDataReader ZalneLix_MPUS_X_PortalListInSAByPortalID(int PortalId);

@@ -509,9 +509,9 @@ namespace ZalneLix.MPUS.X.Engine
 		#endregion
 
 		#region ZalneLix_MPUS_X_SharedRolesDeleteBySaAndPortal
-		public override void ZalneLix_MPUS_X_SharedRolesDeleteBySaAndPortal(int SharedRoleId, int PortalId)
+		public override void ZalneLix_MPUS_X_SharedRolesDeleteBySaAndPortal(int SharedAreaId, int PortalId)
 		{
-			SqlHelper.ExecuteNonQuery(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_SharedRolesDeleteBySaAndPortal", SharedRoleId, PortalId);
+			SqlHelper.ExecuteNonQuery(ConnectionString, DatabaseOwner + ObjectQualifier + "ZalneLix_MPUS_X_SharedRolesDeleteBySaAndPortal", SharedAreaId, PortalId);
 		}
 		#endregion
 
