@@ -16,9 +16,7 @@ namespace ZalneLix.MPUS.X.Engine
 	{
 		public int Add(ZalneLix_MPUS_X_PortalAliasInfo zalneLix_MPUS_X_PortalAlias)
 			{
-				// The provider already returns an int, so Convert.ToInt32 leaves the value
-				// unchanged.
-				return Convert.ToInt32(DataProvider.Instance().ZalneLix_MPUS_X_PortalAliasAdd(zalneLix_MPUS_X_PortalAlias.PortalId,zalneLix_MPUS_X_PortalAlias.PortalAliasID,zalneLix_MPUS_X_PortalAlias.IsAliasShared)); 
+				return DataProvider.Instance().ZalneLix_MPUS_X_PortalAliasAdd(zalneLix_MPUS_X_PortalAlias.PortalId,zalneLix_MPUS_X_PortalAlias.PortalAliasID,zalneLix_MPUS_X_PortalAlias.IsAliasShared); 
 			}
 
 		public void Update(ZalneLix_MPUS_X_PortalAliasInfo zalneLix_MPUS_X_PortalAlias)
@@ -85,7 +83,7 @@ namespace ZalneLix.MPUS.X.Engine
 		}
 		public int CountAll() 
 		{
-			return Convert.ToInt32(DataProvider.Instance().ZalneLix_MPUS_X_PortalAliasCountAll());
+			return DataProvider.Instance().ZalneLix_MPUS_X_PortalAliasCountAll();
 		}
 
 		public ArrayList GetAll()
