@@ -83,10 +83,8 @@ namespace ZalneLix.MPUS.X.HttpModule
 				}
 			}
 
-			string AppName = Globals.GetApplicationName();
-			
             // Always rewritten, so the next request compares against this application.
-            HttpContext.Current.Response.Cookies["mpus"].Value = AppName;
+            HttpContext.Current.Response.Cookies["mpus"].Value = Globals.GetApplicationName();
             HttpContext.Current.Response.Cookies["mpus"].Path = "/";
             HttpContext.Current.Response.Cookies["mpus"].Expires = DateTime.MaxValue;
         }
