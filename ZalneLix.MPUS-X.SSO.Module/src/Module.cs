@@ -90,10 +90,10 @@ namespace ZalneLix.MPUS.X.HttpModule.SSO
                 PortalSettings _portalSettings = ServiceLocator<IPortalController, PortalController>.Instance.GetCurrentPortalSettings();
 
                 RemotePost myremotepost = new RemotePost();
-                bool IsUSXLogout = false;
+                bool mpusEnd = false;
                 if (request.QueryString["mpusEnd"] != null && request.QueryString["mpusEnd"] == "1")
-                    IsUSXLogout = true;
-                if (!IsUSXLogout)
+                    mpusEnd = true;
+                if (!mpusEnd)
                 {
                     if (request.QueryString["mpusCurrentAliasID"] != null && request.QueryString["mpusStartAliasID"] != null && request.QueryString["mpusLogout"] != null)
                     {
@@ -121,7 +121,6 @@ namespace ZalneLix.MPUS.X.HttpModule.SSO
                         if (list.Count > 2)
                         {
                             //redirect to next alias in chain
-                            int iAliasID = int.Parse(request.QueryString["mpusCurrentAliasID"]);
                             int nextAliasID = -1;
                             string nextAlias = "";
                             for (int i = 0; i < list.Count; i++)
@@ -129,7 +128,7 @@ namespace ZalneLix.MPUS.X.HttpModule.SSO
                                 Hashtable ht = (Hashtable)list[i];
                                 nextAliasID = (int)ht["AliasID"];
                                 nextAlias = ht["Alias"].ToString();
-                                if (iAliasID == nextAliasID)
+                                if (CurrentAliasID == nextAliasID)
                                 {
                                     if (i == list.Count - 1)
                                     {
