@@ -79,7 +79,6 @@ namespace ZalneLix.MPUS.X.HttpModule.SSO
                     if (oRequest.QueryString["mpusCurrentAliasID"] != null && oRequest.QueryString["mpusStartAliasID"] != null && oRequest.QueryString["mpusLogout"] == null)
                     {
                         {
-                            var withBlock = new RoleController();
                             DateTime dtAuthenticated = DateTime.Now;
                             FormsAuthenticationTicket tktAuthentication = FormsAuthentication.Decrypt(oRequest.Form["mpusSID"]);
                             if (tktAuthentication.Expired)
@@ -112,7 +111,6 @@ namespace ZalneLix.MPUS.X.HttpModule.SSO
 
                             if (aliases.Count > 2)
                             {
-                                int intNext = int.Parse(oRequest.QueryString["mpusCurrentAliasID"]);
                                 int intNextAlias = -1;
                                 string NextAlias = "";
                                 //If exists then set that to the next alias 
@@ -121,7 +119,7 @@ namespace ZalneLix.MPUS.X.HttpModule.SSO
                                     Hashtable hAlias = (Hashtable)aliases[m];
                                     intNextAlias = (int)hAlias["AliasID"];
                                     NextAlias = hAlias["Alias"].ToString();
-                                    if (intNext == intNextAlias)
+                                    if (currentAliasID == intNextAlias)
                                     {
                                         //must be the last one so set it to the beginning
                                         if (m == aliases.Count - 1)
@@ -166,7 +164,7 @@ namespace ZalneLix.MPUS.X.HttpModule.SSO
                                     {
                                         nextauth = oRequest.Url.Scheme + "://" + NextAlias + "/";
                                     }
-                                    nextauth = nextauth + "?mpusReturnurl=" + HttpUtility.UrlEncode(oRequest.QueryString["mpusReturnurl"]) + "&mpusEnd=" + "0" + "&mpusStartAlias=" + HttpUtility.UrlEncode(oRequest.QueryString["mpusStartAlias"]) + "&mpusCurrentAlias=" + HttpUtility.UrlEncode(NextAlias) + "&mpusStartAliasID=" + oRequest.QueryString["mpusStartAliasID"] + "&mpusCurrentAliasID=" + intNextAlias;
+                                    nextauth = nextauth + "?mpusReturnurl=" + HttpUtility.UrlEncode(oRequest.QueryString["mpusReturnurl"]) + "&mpusEnd=0&mpusStartAlias=" + HttpUtility.UrlEncode(oRequest.QueryString["mpusStartAlias"]) + "&mpusCurrentAlias=" + HttpUtility.UrlEncode(NextAlias) + "&mpusStartAliasID=" + oRequest.QueryString["mpusStartAliasID"] + "&mpusCurrentAliasID=" + intNextAlias;
                                     myremotepost.Url = nextauth;
                                     myremotepost.Add("mpusSID", oRequest.Form["mpusSID"]);
                                     myremotepost.Post();
@@ -268,17 +266,15 @@ namespace ZalneLix.MPUS.X.HttpModule.SSO
                         if (loginStatus == UserLoginStatus.LOGIN_SUCCESS | loginStatus == UserLoginStatus.LOGIN_SUPERUSER)
                         {
                             {
-                                var withBlock = new RoleController();
                                 DateTime dtAuthenticated = DateTime.Now;
-                                UserInfo uiAdminUser = MembershipProvider.Instance().GetUserByUserName(objPortalSettings.PortalId, sUserName);
+                                UserInfo uiLoggedInUser = MembershipProvider.Instance().GetUserByUserName(objPortalSettings.PortalId, sUserName);
                                 string encryptedTicket = FormsAuthentication.Encrypt(new FormsAuthenticationTicket(1, sUserName, dtAuthenticated, dtAuthenticated.AddHours(1), false, objPortalSettings.PortalAlias.PortalAliasID.ToString()));
                                 Response.Cookies["portalaliasid"].Value = encryptedTicket;
                                 Response.Cookies["portalaliasid"].Path = @"/";
                                 Response.Cookies["portalaliasid"].Expires = dtAuthenticated.AddMinutes(1);
 
-                                string[] strRoles = Engine.Engine.Instance().getAllUserRoles(uiAdminUser.UserID, objPortalSettings.PortalId);
-                                string strRoles1 = string.Join(';'.ToString(), strRoles);
-                                string encryptedTicketRoles = FormsAuthentication.Encrypt(new FormsAuthenticationTicket(1, uiAdminUser.Username, dtAuthenticated, dtAuthenticated.AddHours(1), false, strRoles1));
+                                string[] strRoles = Engine.Engine.Instance().getAllUserRoles(uiLoggedInUser.UserID, objPortalSettings.PortalId);
+                                string encryptedTicketRoles = FormsAuthentication.Encrypt(new FormsAuthenticationTicket(1, uiLoggedInUser.Username, dtAuthenticated, dtAuthenticated.AddHours(1), false, string.Join(";", strRoles)));
                                 Response.Cookies["portalroles"].Value = encryptedTicketRoles;
                                 Response.Cookies["portalroles"].Path = @"/";
                                 Response.Cookies["portalroles"].Expires = dtAuthenticated.AddMinutes(1);
@@ -288,14 +284,14 @@ namespace ZalneLix.MPUS.X.HttpModule.SSO
 
 
                                 context.Items.Remove("UserInfo");
-                                context.Items.Add("UserInfo", uiAdminUser);
-                                UserController.UserLogin(objPortalSettings.PortalId, uiAdminUser, objPortalSettings.PortalName, objPortalSettings.PortalAlias.HTTPAlias, true);
+                                context.Items.Add("UserInfo", uiLoggedInUser);
+                                UserController.UserLogin(objPortalSettings.PortalId, uiLoggedInUser, objPortalSettings.PortalName, objPortalSettings.PortalAlias.HTTPAlias, true);
 
                                 PersonalizationController pers = new PersonalizationController();
-                                pers.LoadProfile(context, uiAdminUser.UserID, uiAdminUser.PortalID);
+                                pers.LoadProfile(context, uiLoggedInUser.UserID, uiLoggedInUser.PortalID);
 
                                 ArrayList aliases;
-                                aliases = Engine.Engine.Instance().GetSSOAliasListEx(objPortalSettings.PortalAlias.PortalAliasID, uiAdminUser.UserID, uiAdminUser.IsSuperUser, objPortalSettings.PortalId);
+                                aliases = Engine.Engine.Instance().GetSSOAliasListEx(objPortalSettings.PortalAlias.PortalAliasID, uiLoggedInUser.UserID, uiLoggedInUser.IsSuperUser, objPortalSettings.PortalId);
 
                                 if (aliases.Count > 1)
                                 {
@@ -330,7 +326,7 @@ namespace ZalneLix.MPUS.X.HttpModule.SSO
                                     {
                                         next = oRequest.Url.Scheme + "://" + strNextAlias + "/";
                                     }
-                                    next = next + "?mpusReturnurl=" + HttpUtility.UrlEncode(oRequest.QueryString["returnurl"]) + "&mpusEnd=" + "0" + "&mpusStartAlias=" + HttpUtility.UrlEncode(strCurrentAlias) + "&mpusCurrentAlias=" + HttpUtility.UrlEncode(strNextAlias) + "&mpusStartAliasID=" + intCurrentAlias.ToString() + "&mpusCurrentAliasID=" + intNextAlias.ToString();
+                                    next = next + "?mpusReturnurl=" + HttpUtility.UrlEncode(oRequest.QueryString["returnurl"]) + "&mpusEnd=0&mpusStartAlias=" + HttpUtility.UrlEncode(strCurrentAlias) + "&mpusCurrentAlias=" + HttpUtility.UrlEncode(strNextAlias) + "&mpusStartAliasID=" + intCurrentAlias.ToString() + "&mpusCurrentAliasID=" + intNextAlias.ToString();
                                     myremotepost.Url = next;
                                     myremotepost.Add("mpusSID", encryptedTicketRoles);
                                     myremotepost.Post();
