@@ -187,11 +187,11 @@ namespace ZalneLix.MPUS.X.Config
                 XmlNode node = configFile.DocumentElement.SelectSingleNode("//configuration/system.web/httpModules");
                 if (node != null)
                 {
-                    XmlElement addMembershipX = configFile.CreateElement("add");
+                    XmlElement addMembership = configFile.CreateElement("add");
 
-                    addMembershipX.SetAttribute("name", "DNNMembership");
-                    addMembershipX.SetAttribute("type", "DotNetNuke.HttpModules.Membership.MembershipModule, DotNetNuke.HttpModules");
-                    node.AppendChild(addMembershipX);
+                    addMembership.SetAttribute("name", "DNNMembership");
+                    addMembership.SetAttribute("type", "DotNetNuke.HttpModules.Membership.MembershipModule, DotNetNuke.HttpModules");
+                    node.AppendChild(addMembership);
                 }
             }
 
@@ -224,20 +224,20 @@ namespace ZalneLix.MPUS.X.Config
                     XmlNode node = configFile.DocumentElement.SelectSingleNode("//configuration/system.web/httpModules");
                     if (node != null)
                     {
-                        XmlElement addManager = configFile.CreateElement("add");
-                        addManager.SetAttribute("name", "MPUSX");
-                        addManager.SetAttribute("type", "ZalneLix.MPUS.X.HttpModule.SSO.Module2, ZalneLix.MPUS-X.SSO.Module2");
-                        node.AppendChild(addManager);
+                        XmlElement addMPUSX = configFile.CreateElement("add");
+                        addMPUSX.SetAttribute("name", "MPUSX");
+                        addMPUSX.SetAttribute("type", "ZalneLix.MPUS.X.HttpModule.SSO.Module2, ZalneLix.MPUS-X.SSO.Module2");
+                        node.AppendChild(addMPUSX);
 
                         XmlElement addMembershipX = configFile.CreateElement("add");
                         addMembershipX.SetAttribute("name", "DNNMembershipX");
                         addMembershipX.SetAttribute("type", "ZalneLix.MPUS.X.HTTPMembership.HTTPMembership, ZalneLix.MPUS-X.HTTPMembership");
                         node.AppendChild(addMembershipX);
 
-                        XmlElement addMembership2X = configFile.CreateElement("add");
-                        addMembership2X.SetAttribute("name", "MPUS2X");
-                        addMembership2X.SetAttribute("type", "ZalneLix.MPUS.X.HttpModule.SSO.Module, ZalneLix.MPUS-X.SSO.Module");
-                        node.AppendChild(addMembership2X);
+                        XmlElement addMPUS2X = configFile.CreateElement("add");
+                        addMPUS2X.SetAttribute("name", "MPUS2X");
+                        addMPUS2X.SetAttribute("type", "ZalneLix.MPUS.X.HttpModule.SSO.Module, ZalneLix.MPUS-X.SSO.Module");
+                        node.AppendChild(addMPUS2X);
                     }
                 }
             }
@@ -247,20 +247,20 @@ namespace ZalneLix.MPUS.X.Config
                 XmlNode node = configFile.DocumentElement.SelectSingleNode("//configuration/system.web/httpModules");
                 if (node != null)
                 {
-                    XmlElement addManager = configFile.CreateElement("add");
-                    addManager.SetAttribute("name", "MPUSX");
-                    addManager.SetAttribute("type", "ZalneLix.MPUS.X.HttpModule.Module,ZalneLix.MPUS-X.HttpModule");
-                    node.AppendChild(addManager);
+                    XmlElement addMPUSX = configFile.CreateElement("add");
+                    addMPUSX.SetAttribute("name", "MPUSX");
+                    addMPUSX.SetAttribute("type", "ZalneLix.MPUS.X.HttpModule.Module,ZalneLix.MPUS-X.HttpModule");
+                    node.AppendChild(addMPUSX);
 
                     XmlElement addMembershipX = configFile.CreateElement("add");
                     addMembershipX.SetAttribute("name", "DNNMembershipX");
                     addMembershipX.SetAttribute("type", "ZalneLix.MPUS.X.HTTPMembership.HTTPMembership, ZalneLix.MPUS-X.HTTPMembership");
                     node.AppendChild(addMembershipX);
 
-                    XmlElement addMembership2X = configFile.CreateElement("add");
-                    addMembership2X.SetAttribute("name", "MPUS2X");
-                    addMembership2X.SetAttribute("type", "ZalneLix.MPUS.X.HttpModule2.Module2, ZalneLix.MPUS-X.HttpModule2");
-                    node.AppendChild(addMembership2X);
+                    XmlElement addMPUS2X = configFile.CreateElement("add");
+                    addMPUS2X.SetAttribute("name", "MPUS2X");
+                    addMPUS2X.SetAttribute("type", "ZalneLix.MPUS.X.HttpModule2.Module2, ZalneLix.MPUS-X.HttpModule2");
+                    node.AppendChild(addMPUS2X);
                 }
             }
 
@@ -272,11 +272,11 @@ namespace ZalneLix.MPUS.X.Config
                     // system.webServer/modules section throws.
                     XmlNode node = configFile.DocumentElement.SelectSingleNode("//configuration/system.webServer/modules");
 
-                    XmlElement addManager = configFile.CreateElement("add");
-                    addManager.SetAttribute("name", "MPUSX");
-                    addManager.SetAttribute("type", "ZalneLix.MPUS.X.HttpModule.SSO.Module2, ZalneLix.MPUS-X.SSO.Module2");
-                    setAttribute("preCondition", "managedHandler", addManager, configFile);
-                    node.AppendChild(addManager);
+                    XmlElement addMPUSX = configFile.CreateElement("add");
+                    addMPUSX.SetAttribute("name", "MPUSX");
+                    addMPUSX.SetAttribute("type", "ZalneLix.MPUS.X.HttpModule.SSO.Module2, ZalneLix.MPUS-X.SSO.Module2");
+                    setAttribute("preCondition", "managedHandler", addMPUSX, configFile);
+                    node.AppendChild(addMPUSX);
 
                     XmlElement addMembershipX = configFile.CreateElement("add");
                     addMembershipX.SetAttribute("name", "DNNMembershipX");
@@ -284,22 +284,22 @@ namespace ZalneLix.MPUS.X.Config
                     setAttribute("preCondition", "managedHandler", addMembershipX, configFile);
                     node.AppendChild(addMembershipX);
 
-                    XmlElement addMembership2X = configFile.CreateElement("add");
-                    addMembership2X.SetAttribute("name", "MPUS2X");
-                    addMembership2X.SetAttribute("type", "ZalneLix.MPUS.X.HttpModule.SSO.Module, ZalneLix.MPUS-X.SSO.Module");
-                    setAttribute("preCondition", "managedHandler", addMembership2X, configFile);
-                    node.AppendChild(addMembership2X);
+                    XmlElement addMPUS2X = configFile.CreateElement("add");
+                    addMPUS2X.SetAttribute("name", "MPUS2X");
+                    addMPUS2X.SetAttribute("type", "ZalneLix.MPUS.X.HttpModule.SSO.Module, ZalneLix.MPUS-X.SSO.Module");
+                    setAttribute("preCondition", "managedHandler", addMPUS2X, configFile);
+                    node.AppendChild(addMPUS2X);
                 }
             }
             else
             {
                 XmlNode node = configFile.DocumentElement.SelectSingleNode("//configuration/system.webServer/modules");
 
-                XmlElement addManager = configFile.CreateElement("add");
-                addManager.SetAttribute("name", "MPUSX");
-                addManager.SetAttribute("type", "ZalneLix.MPUS.X.HttpModule.Module,ZalneLix.MPUS-X.HttpModule");
-                setAttribute("preCondition", "managedHandler", addManager, configFile);
-                node.AppendChild(addManager);
+                XmlElement addMPUSX = configFile.CreateElement("add");
+                addMPUSX.SetAttribute("name", "MPUSX");
+                addMPUSX.SetAttribute("type", "ZalneLix.MPUS.X.HttpModule.Module,ZalneLix.MPUS-X.HttpModule");
+                setAttribute("preCondition", "managedHandler", addMPUSX, configFile);
+                node.AppendChild(addMPUSX);
 
                 XmlElement addMembershipX = configFile.CreateElement("add");
                 addMembershipX.SetAttribute("name", "DNNMembershipX");
@@ -307,11 +307,11 @@ namespace ZalneLix.MPUS.X.Config
                 setAttribute("preCondition", "managedHandler", addMembershipX, configFile);
                 node.AppendChild(addMembershipX);
 
-                XmlElement addMembership2X = configFile.CreateElement("add");
-                addMembership2X.SetAttribute("name", "MPUS2X");
-                addMembership2X.SetAttribute("type", "ZalneLix.MPUS.X.HttpModule2.Module2, ZalneLix.MPUS-X.HttpModule2");
-                setAttribute("preCondition", "managedHandler", addMembership2X, configFile);
-                node.AppendChild(addMembership2X);
+                XmlElement addMPUS2X = configFile.CreateElement("add");
+                addMPUS2X.SetAttribute("name", "MPUS2X");
+                addMPUS2X.SetAttribute("type", "ZalneLix.MPUS.X.HttpModule2.Module2, ZalneLix.MPUS-X.HttpModule2");
+                setAttribute("preCondition", "managedHandler", addMPUS2X, configFile);
+                node.AppendChild(addMPUS2X);
             }
         }
 
