@@ -28,11 +28,11 @@ namespace ZalneLix.MPUS.X.UI.Utils
 
 			System.Xml.XmlDocument doc= new System.Xml.XmlDocument();
 
-			FileStream fileStreamSourceVersion = new FileStream(fname,System.IO.FileMode.Open,System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
+			FileStream xmlFile = new FileStream(fname,System.IO.FileMode.Open,System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
 			try
 			{
 				bool ret = false;
-				doc.Load(fileStreamSourceVersion); 
+				doc.Load(xmlFile); 
 
 				if (doc.SelectSingleNode("//configuration/system.webServer/modules/add[@name='DNNMembershipX']") != null)
 					ret = true;
@@ -40,8 +40,8 @@ namespace ZalneLix.MPUS.X.UI.Utils
 			}
 			finally
 			{
-				fileStreamSourceVersion.Close();
-				fileStreamSourceVersion.Dispose();
+				xmlFile.Close();
+				xmlFile.Dispose();
 			} 
 
 		}
@@ -52,11 +52,11 @@ namespace ZalneLix.MPUS.X.UI.Utils
 
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
 
-            FileStream fileStreamSourceVersion = new FileStream(fname, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
+            FileStream xmlFile = new FileStream(fname, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
             try
             {
                 bool ret = false;
-                doc.Load(fileStreamSourceVersion);
+                doc.Load(xmlFile);
 
                 var node = doc.SelectSingleNode("//configuration/system.webServer/modules/add[@name='MPUSX']");
                 // Enabled only when the registered type name contains "SSO"; a missing type
@@ -66,8 +66,8 @@ namespace ZalneLix.MPUS.X.UI.Utils
             }
             finally
             {
-                fileStreamSourceVersion.Close();
-                fileStreamSourceVersion.Dispose();
+                xmlFile.Close();
+                xmlFile.Dispose();
             }
 
         }
@@ -78,11 +78,11 @@ namespace ZalneLix.MPUS.X.UI.Utils
 
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
 
-            FileStream fileStreamSourceVersion = new FileStream(fname, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
+            FileStream xmlFile = new FileStream(fname, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
             try
             {
                 bool ret = false;
-                doc.Load(fileStreamSourceVersion);
+                doc.Load(xmlFile);
 
                 // Looks up the handler by its registered name, then checks whether its type names
                 // this module's handler.
@@ -92,8 +92,8 @@ namespace ZalneLix.MPUS.X.UI.Utils
             }
             finally
             {
-                fileStreamSourceVersion.Close();
-                fileStreamSourceVersion.Dispose();
+                xmlFile.Close();
+                xmlFile.Dispose();
             }
 
         }
