@@ -93,7 +93,7 @@ namespace ZalneLix.MPUS.X.UI.UserControls
             int xPortalId = PrtId;
             int ID = Convert.ToInt32(RoleGroupID);
             int SharedAreaID = -1;
-            bool pff = false;
+            bool inSharedArea = false;
             if (this.Session["SharedAreaId"] != null)
             {
                 SharedAreaID = Convert.ToInt32(this.Session["SharedAreaId"]);
@@ -102,15 +102,14 @@ namespace ZalneLix.MPUS.X.UI.UserControls
                 {
                     if (Convert.ToInt32(dr["GroupId"]) == Convert.ToInt32(RoleGroupID))
                     {
-                        pff = true;
+                        inSharedArea = true;
                         break;
                     }
                 }
             };
-            bool result = pff;
             // Unlike the role checks, this appends without testing for an existing entry, so
             // binding the same group twice leaves "5;5;" in the selection string.
-            if (pff)
+            if (inSharedArea)
             {
                 if (Session[Consts._c_GroupRolesSelection] == null)
                 {
@@ -121,7 +120,7 @@ namespace ZalneLix.MPUS.X.UI.UserControls
                     Session[Consts._c_GroupRolesSelection] += RoleGroupID + ";";
                 };
             };
-            return result;
+            return inSharedArea;
         }
         /// <summary>
         /// Called per row of _grdRolesUSR. With a SharedAreaId in session the role must first
@@ -130,29 +129,29 @@ namespace ZalneLix.MPUS.X.UI.UserControls
         /// </summary>
         public bool CheckedUSR(string RoleIdString)
         {
-            int Orgi = this.PrtId;
+            int xPortalId = this.PrtId;
             int SharedAreaID = -1;
             if (this.Session["SharedAreaId"] != null)
             {
                 SharedAreaID = Convert.ToInt32(this.Session["SharedAreaId"]);
                 DataTable dt = DotNetNuke.Common.Globals.ConvertDataReaderToDataTable(DataProvider.Instance().ZalneLix_MPUS_X_SharedRolesGet_BySharedArea(SharedAreaID));
-                bool pff = false;
+                bool inSharedArea = false;
                 foreach (DataRow dr in dt.Rows)
                 {
                     if (Convert.ToInt32(dr["RoleId"]) == Convert.ToInt32(RoleIdString))
                     {
-                        pff = true;
+                        inSharedArea = true;
                         break;
                     }
                 }
-                if (!pff)
+                if (!inSharedArea)
                     return false;
             }
 
             RoleController RC = new RoleController();
             // GetRoleById may return null for an id not in this portal; xRole.RoleID below would
             // then throw inside the data binding.
-            RoleInfo xRole = RC.GetRoleById(Orgi, Convert.ToInt32(RoleIdString));
+            RoleInfo xRole = RC.GetRoleById(xPortalId, Convert.ToInt32(RoleIdString));
 
             DataTable DT = DotNetNuke.Common.Globals.ConvertDataReaderToDataTable(DataProvider.Instance().ZalneLix_MPUS_X_SharedRolesGetAll());
 
@@ -160,7 +159,7 @@ namespace ZalneLix.MPUS.X.UI.UserControls
             {
                 // Uses the non-short-circuit &, so both comparisons always run; the result is the
                 // same as && for these bools.
-                if (Convert.ToInt32(row["PortalId"]) == Orgi & Convert.ToInt32(row["RoleId"]) == xRole.RoleID)
+                if (Convert.ToInt32(row["PortalId"]) == xPortalId & Convert.ToInt32(row["RoleId"]) == xRole.RoleID)
                 {
                     if (Session[Consts._c_USRRoleSelection] == null)
                     {
@@ -200,26 +199,26 @@ namespace ZalneLix.MPUS.X.UI.UserControls
             {
                 SharedAreaID = Convert.ToInt32(this.Session["SharedAreaId"]);
                 DataTable dt = DotNetNuke.Common.Globals.ConvertDataReaderToDataTable(DataProvider.Instance().ZalneLix_MPUS_X_SharedRolesGet_BySharedArea(SharedAreaID));
-                bool pff = false;
+                bool inSharedArea = false;
                 foreach (DataRow drow in dt.Rows)
                 {
                     if (Convert.ToInt32(drow["RoleId"]) == Convert.ToInt32(RoleIdString))
                     {
-                        pff = true;
+                        inSharedArea = true;
                         break;
                     }
                 }
-                if (!pff)
+                if (!inSharedArea)
                     return false;
             }
 
             int RoleId = Convert.ToInt32(RoleIdString);
-            int Orgi = this.PrtId;
+            int xPortalId = this.PrtId;
             RoleController RC = new RoleController();
-            RoleInfo xRole = RC.GetRoleById(Orgi, RoleId);
+            RoleInfo xRole = RC.GetRoleById(xPortalId, RoleId);
 
-            IDataReader dr = DataProvider.Instance().PortalSettingsGet(Orgi);
-            XPortalSettings s = new XPortalSettings(dr, Orgi);
+            IDataReader dr = DataProvider.Instance().PortalSettingsGet(xPortalId);
+            XPortalSettings s = new XPortalSettings(dr, xPortalId);
             // When the portal shares all roles (ShareRole == 1) the users-in-role boxes are forced
             // unchecked; the roles grid still falls through to the per-role lookup.
             if (s.ShareRole == 1 & !IsRolesGrid)
@@ -232,7 +231,7 @@ namespace ZalneLix.MPUS.X.UI.UserControls
                 dr.Close();
             }
 
-            dr = Engine.Engine.Instance().RoleInSharedAreaGet(Orgi);
+            dr = Engine.Engine.Instance().RoleInSharedAreaGet(xPortalId);
             while (dr.Read())
             {
                 int id = Convert.ToInt32(dr["RoleId"].ToString());
@@ -305,12 +304,12 @@ namespace ZalneLix.MPUS.X.UI.UserControls
                 SharedAreaID = Convert.ToInt32(this.Session["SharedAreaId"]);
 
             RoleProvider RP = RoleProvider.Instance();
-            RoleInfo xr = new RoleController().GetRoleById(xPortalId, ID);
+            RoleInfo xRole = new RoleController().GetRoleById(xPortalId, ID);
 
             // Both branches of OryginalRoleShared end in the same duplication test, so its result
             // does not change what this method returns.
-            if (!Engine.Engine.Instance().OryginalRoleShared(xPortalId, xr.RoleName))
-                if (!Engine.Engine.Instance().CheckRoleNameDuplication(xPortalId, xr.RoleName))
+            if (!Engine.Engine.Instance().OryginalRoleShared(xPortalId, xRole.RoleName))
+                if (!Engine.Engine.Instance().CheckRoleNameDuplication(xPortalId, xRole.RoleName))
                 {
                     dr.Close();
                     return true;
@@ -319,7 +318,7 @@ namespace ZalneLix.MPUS.X.UI.UserControls
                 { dr.Close(); return false; }
             else
             {
-                if (!Engine.Engine.Instance().CheckRoleNameDuplication(xPortalId, xr.RoleName))
+                if (!Engine.Engine.Instance().CheckRoleNameDuplication(xPortalId, xRole.RoleName))
                 {
                     dr.Close();
                     return true;
@@ -334,27 +333,27 @@ namespace ZalneLix.MPUS.X.UI.UserControls
         /// </summary>
         public bool CheckedUsersInRole(string RoleID)
         {
-            int Orgi = this.PrtId;
+            int xPortalId = this.PrtId;
             int SharedAreaID = -1;
             if (this.Session["SharedAreaId"] != null)
             {
                 SharedAreaID = Convert.ToInt32(this.Session["SharedAreaId"]);
                 DataTable dt = DotNetNuke.Common.Globals.ConvertDataReaderToDataTable(DataProvider.Instance().ZalneLix_MPUS_X_SharedRolesGet_BySharedArea(SharedAreaID));
-                bool pff = false;
+                bool inSharedArea = false;
                 foreach (DataRow dr in dt.Rows)
                 {
                     if (Convert.ToInt32(dr["RoleId"]) == Convert.ToInt32(RoleID))
                     {
-                        pff = true;
+                        inSharedArea = true;
                         break;
                     }
                 }
-                if (!pff)
+                if (!inSharedArea)
                     return false;
             }
 
 
-            bool result = Engine.Engine.Instance().CheckRoleShared(int.Parse(RoleID), Orgi);
+            bool result = Engine.Engine.Instance().CheckRoleShared(int.Parse(RoleID), xPortalId);
 
             if (result)
             {
@@ -390,13 +389,13 @@ namespace ZalneLix.MPUS.X.UI.UserControls
             try
             {
                 int ID = Convert.ToInt32(RoleID);
-                int Orgi = this.PrtId;
+                int xPortalId = this.PrtId;
                 RoleController RC = new RoleController();
 
-                RoleInfo xRole = RC.GetRoleById(Orgi, ID);
+                RoleInfo xRole = RC.GetRoleById(xPortalId, ID);
 
-                IDataReader dr = DataProvider.Instance().PortalSettingsGet(Orgi);
-                XPortalSettings s = new XPortalSettings(dr, Orgi);
+                IDataReader dr = DataProvider.Instance().PortalSettingsGet(xPortalId);
+                XPortalSettings s = new XPortalSettings(dr, xPortalId);
                 if (s.ShareUserInRole == 1)
                 {
                     dr.Close();
@@ -410,7 +409,7 @@ namespace ZalneLix.MPUS.X.UI.UserControls
                         return false;
                     }
 
-                    if (Engine.Engine.Instance().CheckRoleNameDuplication(Orgi, xRole.RoleName))
+                    if (Engine.Engine.Instance().CheckRoleNameDuplication(xPortalId, xRole.RoleName))
                     {
                         dr.Close();
                         return false;
@@ -519,7 +518,7 @@ namespace ZalneLix.MPUS.X.UI.UserControls
             }
         }
 
-        private void _grdRoles_ItemDataBound(object sender, DataGridItemEventArgs e)
+        private void _grdRolesUSR_ItemDataBound(object sender, DataGridItemEventArgs e)
         {
         }
 
@@ -527,7 +526,7 @@ namespace ZalneLix.MPUS.X.UI.UserControls
         {
             _psCallbackCheckboxes.AppKey = ZalneLix.MPUS.X.UI.Utils.Consts.C_APP_KEY;
             Load += new System.EventHandler(Page_Load);
-            _grdRolesUSR.ItemDataBound += new DataGridItemEventHandler(this._grdRoles_ItemDataBound);
+            _grdRolesUSR.ItemDataBound += new DataGridItemEventHandler(this._grdRolesUSR_ItemDataBound);
             _psCallbackCheckboxes.Callback += new ComponentArt.Web.UI.N35.CallBack.CallbackEventHandler(this._psCallbackCheckboxes_Callback);
         }
 
@@ -553,19 +552,19 @@ namespace ZalneLix.MPUS.X.UI.UserControls
 
         private void BindData()
         {
-            int SS1Id = PrtId;
+            int xPortalId = PrtId;
             // Reads the portal's shared-area assignment; the two values are read but not used
             // further in this method.
-            DataTable aaDT = DotNetNuke.Common.Globals.ConvertDataReaderToDataTable(Engine.Engine.Instance().AssignedSharedAreaGet(SS1Id));
-            if (aaDT.Rows.Count > 0)
+            DataTable assignedDT = DotNetNuke.Common.Globals.ConvertDataReaderToDataTable(Engine.Engine.Instance().AssignedSharedAreaGet(xPortalId));
+            if (assignedDT.Rows.Count > 0)
             {
-                int portalUserShared = Convert.ToInt32(aaDT.Rows[0]["SharePortalUser"]);
-                int saUserShared = Convert.ToInt32(aaDT.Rows[0]["ShareSAUser"]);
+                int portalUserShared = Convert.ToInt32(assignedDT.Rows[0]["SharePortalUser"]);
+                int saUserShared = Convert.ToInt32(assignedDT.Rows[0]["ShareSAUser"]);
             }
 
-            DataProvider.Instance().ZalneLix_MPUS_X_SharedRolesCountByPortalId(SS1Id);
+            DataProvider.Instance().ZalneLix_MPUS_X_SharedRolesCountByPortalId(xPortalId);
             
-            bindRoles(SS1Id  );
+            bindRoles(xPortalId  );
 
             grdRoles.DataKeyField = "RoleID";
 
@@ -591,29 +590,29 @@ namespace ZalneLix.MPUS.X.UI.UserControls
             RoleController mRObj = new RoleController();
             PortalController mPObj = new PortalController();
 
-            int _SharedAreaip = -1;
+            int SharedAreaID = -1;
             if (this.Session["SharedAreaId"] != null)
-                _SharedAreaip = Convert.ToInt32(this.Session["SharedAreaId"]);
+                SharedAreaID = Convert.ToInt32(this.Session["SharedAreaId"]);
 
-            ArrayList orgDT = new ArrayList();
+            ArrayList roles = new ArrayList();
 
             // Only roles recorded for this portal are shown; ids that no longer resolve to a role
             // are skipped.
-            IDataReader dreader = Engine.Engine.Instance().RoleInSharedAreaGet(SS1Id);
+            IDataReader dreader = Engine.Engine.Instance().RoleInSharedAreaGet(xPortalId);
 
             while (dreader.Read())
             {
                 int id = Convert.ToInt32(dreader["RoleId"].ToString());
 
-                RoleInfo org = mRObj.GetRoleById(SS1Id, id);
+                RoleInfo role = mRObj.GetRoleById(xPortalId, id);
 
-                if (org != null)
-                    orgDT.Add(org);
+                if (role != null)
+                    roles.Add(role);
             }
             // Closed before the second reader below is opened on the same query.
             dreader.Close();
 
-            foreach (RoleInfo RI in orgDT)
+            foreach (RoleInfo RI in roles)
             {
                 DataRow Rows = InfoTableRols.NewRow();
                 Rows["RoleId"] = RI.RoleID;
@@ -670,23 +669,23 @@ namespace ZalneLix.MPUS.X.UI.UserControls
             InfoTableUsers.Columns.Add("IsPublic", typeof(bool));
             InfoTableUsers.Columns.Add("AutoAssignment", typeof(bool));
 
-            ArrayList orgDTr = new ArrayList();
+            ArrayList rolesForUsers = new ArrayList();
 
-            IDataReader dr = Engine.Engine.Instance().RoleInSharedAreaGet(SS1Id);
+            IDataReader dr = Engine.Engine.Instance().RoleInSharedAreaGet(xPortalId);
 
             while (dr.Read())
             {
                 int id = Convert.ToInt32(dr["RoleId"].ToString());
 
-                RoleInfo org = mRObj.GetRoleById(SS1Id, id);
+                RoleInfo role = mRObj.GetRoleById(xPortalId, id);
 
-                if (org != null)
-                    orgDTr.Add(org);
+                if (role != null)
+                    rolesForUsers.Add(role);
             }
 
             dr.Close();
 
-            foreach (RoleInfo RI in orgDTr)
+            foreach (RoleInfo RI in rolesForUsers)
             {
                 // Mirrors bindRoles: auto-assigned roles are not offered in the users-in-role
                 // grid.
@@ -735,7 +734,7 @@ namespace ZalneLix.MPUS.X.UI.UserControls
 
             // Groups come straight from the portal with no shared-area filter; checked state is
             // resolved per row by CheckedGroup.
-            foreach (RoleGroupInfo rg in RoleController.GetRoleGroups(SS1Id))
+            foreach (RoleGroupInfo rg in RoleController.GetRoleGroups(xPortalId))
             {
                 DataRow Rows = InfoTableGroup.NewRow();
                 Rows["RoleGroupID"] = rg.RoleGroupID;
@@ -760,9 +759,9 @@ namespace ZalneLix.MPUS.X.UI.UserControls
 
         private void Page_Load(object sender, EventArgs e)
         {
-            int SharedAreaIDip = -1;
+            int SharedAreaID = -1;
             if (this.Session["SharedAreaId"] != null)
-                SharedAreaIDip = Convert.ToInt32(this.Session["SharedAreaId"]);
+                SharedAreaID = Convert.ToInt32(this.Session["SharedAreaId"]);
 
             // Runs only on the first full load; callbacks and postbacks keep the panel state the
             // browser already has.
