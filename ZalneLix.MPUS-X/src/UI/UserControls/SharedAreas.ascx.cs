@@ -135,10 +135,10 @@ namespace ZalneLix.MPUS.X.UI.UserControls
 				int _ChildId = -1;
 				bool _IsParent = false;
 				// The callback parameter is expected as "SA_ID<child>;PARENT<parent>"; a parameter
-				// holding "SA_ID" with no ";" part fails at Lbl[1].
-				string[] Lbl = e.Parameter.Split(';');
-				_ParentId = Convert.ToInt32(Lbl[1].Replace("PARENT",""));
-				_ChildId = Convert.ToInt32(Lbl[0].Replace("SA_ID",""));
+				// holding "SA_ID" with no ";" part fails at parts[1].
+				string[] parts = e.Parameter.Split(';');
+				_ParentId = Convert.ToInt32(parts[1].Replace("PARENT",""));
+				_ChildId = Convert.ToInt32(parts[0].Replace("SA_ID",""));
 								
 				// A parent marker of -2 means the clicked node hangs directly under the root, so
 				// the node itself is the shared area and its portal grid is shown.
@@ -234,36 +234,36 @@ namespace ZalneLix.MPUS.X.UI.UserControls
 		/// </summary>
 		private DataTable getPortalsInSharedArea(int saId)
 		{
-			DataTable dtDataRoles = new DataTable("SharedAreas");
+			DataTable dtPortals = new DataTable("SharedAreas");
 			PortalController _PortalController = new PortalController();
 			
 			//Add the datatable columns
-			dtDataRoles.Columns.Add("PortalId",typeof(int));
-			dtDataRoles.Columns.Add("Name",typeof(string));
-			dtDataRoles.Columns.Add("EditUrl",typeof(string));
-			dtDataRoles.Columns.Add("EditRoleUrl",typeof(string));
-			dtDataRoles.Columns.Add("EditImageUrl",typeof(string));
-			dtDataRoles.Columns.Add("EditRoleImageUrl",typeof(string));
-			dtDataRoles.Columns.Add("SharePortalUser",typeof(bool));
-			dtDataRoles.Columns.Add("ShareSAUser",typeof(bool));
+			dtPortals.Columns.Add("PortalId",typeof(int));
+			dtPortals.Columns.Add("Name",typeof(string));
+			dtPortals.Columns.Add("EditUrl",typeof(string));
+			dtPortals.Columns.Add("EditRoleUrl",typeof(string));
+			dtPortals.Columns.Add("EditImageUrl",typeof(string));
+			dtPortals.Columns.Add("EditRoleImageUrl",typeof(string));
+			dtPortals.Columns.Add("SharePortalUser",typeof(bool));
+			dtPortals.Columns.Add("ShareSAUser",typeof(bool));
 
 			foreach (DataRow dr in DotNetNuke.Common.Globals.ConvertDataReaderToDataTable(Engine.DataProvider.Instance().GetPortalsInSharedArea_WithPortal(saId)).Rows)
 			{
-				DataRow drDR = dtDataRoles.NewRow();
-				drDR["PortalId"] = dr["PortalId"];
+				DataRow drPortal = dtPortals.NewRow();
+				drPortal["PortalId"] = dr["PortalId"];
 				//Set portal name
 				PortalInfo _portalInfo = _PortalController.GetPortal(Convert.ToInt32(dr["PortalId"]));
-				drDR["Name"] = _portalInfo.PortalName;
-				drDR["EditImageUrl"] = DotNetNuke.Common.Globals.ResolveUrl("~/images/edit.gif");
-				drDR["EditRoleImageUrl"] = DotNetNuke.Common.Globals.ResolveUrl("~/images/action_settings.gif");
-				drDR["EditUrl"] = SAPortalEditURL(dr["PortalId"].ToString());
-				drDR["EditRoleUrl"] = SAPortalAddURL(dr["PortalId"].ToString());
-				drDR["SharePortalUser"] = Convert.ToBoolean(dr["SharePortalUser"]);
-				drDR["ShareSAUser"] = Convert.ToBoolean(dr["ShareSAUser"]);
+				drPortal["Name"] = _portalInfo.PortalName;
+				drPortal["EditImageUrl"] = DotNetNuke.Common.Globals.ResolveUrl("~/images/edit.gif");
+				drPortal["EditRoleImageUrl"] = DotNetNuke.Common.Globals.ResolveUrl("~/images/action_settings.gif");
+				drPortal["EditUrl"] = SAPortalEditURL(dr["PortalId"].ToString());
+				drPortal["EditRoleUrl"] = SAPortalAddURL(dr["PortalId"].ToString());
+				drPortal["SharePortalUser"] = Convert.ToBoolean(dr["SharePortalUser"]);
+				drPortal["ShareSAUser"] = Convert.ToBoolean(dr["ShareSAUser"]);
 								
-				dtDataRoles.Rows.Add(drDR);
+				dtPortals.Rows.Add(drPortal);
 			}
-			return dtDataRoles;
+			return dtPortals;
 		}
 		#endregion
 
