@@ -178,8 +178,8 @@ namespace ZalneLix.MPUS.X.UI.UserControls {
 			}
 
 			Config.WebConfigController _cfgCtrl = new Config.WebConfigController();
-			bool turnOn = Utils.UtilsConfig.CheckMPUSEnabled();
-			_cfgCtrl.SaveConfig(!turnOn , (_rblConfiguration.SelectedValue == "SSO"), true, false);
+			bool mpusEnabled = Utils.UtilsConfig.CheckMPUSEnabled();
+			_cfgCtrl.SaveConfig(!mpusEnabled , (_rblConfiguration.SelectedValue == "SSO"), true, false);
 			updateSettings();
 			setButtonCaption();
 			setButtonCaptionSSOStandard();
