@@ -136,16 +136,16 @@ namespace ZalneLix.MPUS.X.UI
 		    if (local)
 		        return Null.NullString;
 
-		    CountryLookup Loopup;
+		    CountryLookup lookup;
 		    if (useCaching)
-		        Loopup = new CountryLookup((MemoryStream) (Context.Cache.Get("GeoIPData")));
+		        lookup = new CountryLookup((MemoryStream) (Context.Cache.Get("GeoIPData")));
 		    else
-		        Loopup = new CountryLookup(Context.Server.MapPath(dataFilePath));
+		        lookup = new CountryLookup(Context.Server.MapPath(dataFilePath));
 		    string fullName = Null.NullString;
 		    try
 		    {
 		        // A failed lookup is logged and an empty name is returned.
-		        fullName = Loopup.LookupCountryName(myIP);
+		        fullName = lookup.LookupCountryName(myIP);
 		    }
 		    catch (Exception exc)
 		    {
