@@ -55,9 +55,9 @@ namespace ZalneLix.MPUS.X.UI.UserControls
         protected void TvTabsNodeSelected(object sender, TreeViewNodeEventArgs e)
         {
             e.Node.ExpandAll();
-            if (((NavigationNode)e.Node).Value != string.Empty)
+            if (e.Node.Value != string.Empty)
             {
-                Int32 nodeID = Convert.ToInt32(((NavigationNode)e.Node).Value);
+                Int32 nodeID = Convert.ToInt32(e.Node.Value);
                 Session["TREE_TAB_ID"] = nodeID;
                 Session["RewriteToTabId"] = nodeID;
             }
@@ -143,8 +143,8 @@ namespace ZalneLix.MPUS.X.UI.UserControls
                     if (param != string.Empty)
                     {
 
-                        Int32 aliaseId = Convert.ToInt32(param) / -700;
-                        alias = cntrl.GetItem_ByPortalAliasID(aliaseId); 
+                        Int32 aliasId = Convert.ToInt32(param) / -700;
+                        alias = cntrl.GetItem_ByPortalAliasID(aliasId); 
                         if (alias != null)
                         {
                             alias.IsAliasShared = !alias.IsAliasShared;
