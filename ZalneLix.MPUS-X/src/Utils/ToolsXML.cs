@@ -81,7 +81,7 @@ namespace ZalneLix.MPUS.X.Utils
 			{
 				if (item.Selected)
 				{
-					results.Append("<" + rowName + " " + keyName + "=\"" + item.Value.ToString() + "\" />");
+					results.Append("<" + rowName + " " + keyName + "=\"" + item.Value + "\" />");
 				}
 			}
 			results.Append("</" + rootName + ">");
@@ -190,7 +190,7 @@ namespace ZalneLix.MPUS.X.Utils
 			{
 				// Expects the checkbox to be the second control in the first cell of each row;
 				// another template layout makes this cast fail.
-				if (((CheckBox) ((DataGridItem) item).Cells[0].Controls[1]).Checked)
+				if (((CheckBox) item.Cells[0].Controls[1]).Checked)
 				{
 					// The counter i keeps DataKeys aligned with Items; both follow the grid's row
 					// order.
