@@ -24,7 +24,7 @@ namespace ZalneLix.MPUS.X.Utils.Tree
 		{
 			DataSet ds = new DataSet();
 			DataTable schemaTable = new DataTable("Portals");
-			DotNetNuke.Entities.Portals.PortalController umgr = new DotNetNuke.Entities.Portals.PortalController();
+			DotNetNuke.Entities.Portals.PortalController portalMgr = new DotNetNuke.Entities.Portals.PortalController();
 
 			//define the schema
 			schemaTable.Columns.Add("ID", typeof (int));
@@ -80,7 +80,7 @@ namespace ZalneLix.MPUS.X.Utils.Tree
 			DataTable schemaTable = new DataTable("SharedAreas");
 			DataTable dataTable = Globals.ConvertDataReaderToDataTable(Engine.Engine.Instance().SharedAreasList());
 
-			DotNetNuke.Entities.Portals.PortalController umgr = new DotNetNuke.Entities.Portals.PortalController();
+			DotNetNuke.Entities.Portals.PortalController portalMgr = new DotNetNuke.Entities.Portals.PortalController();
 
 			//define the schema
 			schemaTable.Columns.Add("ID", typeof (int));
@@ -111,9 +111,9 @@ namespace ZalneLix.MPUS.X.Utils.Tree
 				newRow["Checked"] = false;
 				schemaTable.Rows.Add(newRow);
 
-				DataTable DT1 = Globals.ConvertDataReaderToDataTable(DataProvider.Instance().GetPortalsInSharedArea_WithPortal(Convert.ToInt32(dataTable.Rows[i]["SharedAreaId"])));
+				DataTable portalsInArea = Globals.ConvertDataReaderToDataTable(DataProvider.Instance().GetPortalsInSharedArea_WithPortal(Convert.ToInt32(dataTable.Rows[i]["SharedAreaId"])));
 
-				foreach (DataRow dataRow in DT1.Rows)
+				foreach (DataRow dataRow in portalsInArea.Rows)
 				{
 					int ParentSAId = Convert.ToInt32(dataRow["SharedAreaId"])*-10;
 					newRow = schemaTable.NewRow();
@@ -121,7 +121,7 @@ namespace ZalneLix.MPUS.X.Utils.Tree
 					newRow["ID"] = dataRow["PortalId"];
 					newRow["ParentId"] = ParentSAId;
 					// When the site is not found, Name is left null and the node text is empty.
-					PortalInfo pInfo = umgr.GetPortal(Convert.ToInt32(dataRow["PortalId"]));
+					PortalInfo pInfo = portalMgr.GetPortal(Convert.ToInt32(dataRow["PortalId"]));
 
 					if (pInfo != null)
 					{
@@ -219,19 +219,18 @@ namespace ZalneLix.MPUS.X.Utils.Tree
 		private static/*shared*/ TreeViewNode createNode(string text, string value, string imageurl, bool expanded, bool pShowCheckBox, bool pChecked)
 	    {
 	        // A node is checked only when its checkbox is shown.
-	        TreeViewNode tn = new TreeViewNode {Text = text, ImageUrl = imageurl, Expanded = expanded, Value = value, ShowCheckBox = pShowCheckBox, Checked = pShowCheckBox & pChecked};
-	        return tn;
+	        return new TreeViewNode {Text = text, ImageUrl = imageurl, Expanded = expanded, Value = value, ShowCheckBox = pShowCheckBox, Checked = pShowCheckBox & pChecked};
 	    }
 		
 
 
 		/* RECURSIVE METHOD */
-		public static/*shared*/ TreeViewNode FindTreeViewNode(TreeViewNodeCollection nodes, string sValues)
+		public static/*shared*/ TreeViewNode FindTreeViewNode(TreeViewNodeCollection nodes, string value)
 		{
 			TreeViewNode n = null;
 			for (int i = 0; i < nodes.Count; i++)
 			{
-				if (nodes[i].Value == sValues)
+				if (nodes[i].Value == value)
 				{
 					n = nodes[i];
 				}
@@ -241,7 +240,7 @@ namespace ZalneLix.MPUS.X.Utils.Tree
 				}
 				if (nodes[i].Nodes != null)
 				{
-					n = FindTreeViewNode(nodes[i].Nodes, sValues);
+					n = FindTreeViewNode(nodes[i].Nodes, value);
 				}
 			}
 			return n;
@@ -259,7 +258,7 @@ namespace ZalneLix.MPUS.X.Utils.Tree
 			DataTable schemaTable = new DataTable("SharedAreas");
 			DataTable dataTable = Globals.ConvertDataReaderToDataTable(Engine.Engine.Instance().SharedAreasList());
 
-			DotNetNuke.Entities.Portals.PortalController umgr = new DotNetNuke.Entities.Portals.PortalController();
+			DotNetNuke.Entities.Portals.PortalController portalMgr = new DotNetNuke.Entities.Portals.PortalController();
 
 			//define the schema
 			schemaTable.Columns.Add("ID", typeof (int));
@@ -288,15 +287,15 @@ namespace ZalneLix.MPUS.X.Utils.Tree
 				newRow["Checked"] = false;
 				schemaTable.Rows.Add(newRow);
 
-				DataTable DT1 = Globals.ConvertDataReaderToDataTable(DataProvider.Instance().GetPortalsInSharedArea_WithPortal(Convert.ToInt32(dataTable.Rows[i]["SharedAreaId"])));
-				foreach (DataRow dataRow in DT1.Rows)
+				DataTable portalsInArea = Globals.ConvertDataReaderToDataTable(DataProvider.Instance().GetPortalsInSharedArea_WithPortal(Convert.ToInt32(dataTable.Rows[i]["SharedAreaId"])));
+				foreach (DataRow dataRow in portalsInArea.Rows)
 				{
 					int ParentSAId = Convert.ToInt32(dataRow["SharedAreaId"])*-10;
 					newRow = schemaTable.NewRow();
 
 					newRow["ID"] = dataRow["PortalId"];
 					newRow["ParentId"] = ParentSAId;
-					PortalInfo pInfo = umgr.GetPortal(Convert.ToInt32(dataRow["PortalId"]));
+					PortalInfo pInfo = portalMgr.GetPortal(Convert.ToInt32(dataRow["PortalId"]));
 
 					if (pInfo != null)
 					{
