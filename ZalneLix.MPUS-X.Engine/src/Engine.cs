@@ -1607,14 +1607,14 @@ namespace ZalneLix.MPUS.X.Engine
 
         public ArrayList SharedAreaNameList(int PortalID)
         {
-            ArrayList SharedAreaNameList = new ArrayList();
+            ArrayList areaNames = new ArrayList();
             IDataReader reader = this.AssignedSharedAreaGet(PortalID);
             while (reader.Read())
             {
-                SharedAreaNameList.Add(reader["Name"].ToString());
+                areaNames.Add(reader["Name"].ToString());
             }
             reader.Close();
-            return SharedAreaNameList;
+            return areaNames;
         }
 
         /// <summary>
