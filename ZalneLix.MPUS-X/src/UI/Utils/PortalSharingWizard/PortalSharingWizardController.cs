@@ -58,7 +58,7 @@ namespace ZalneLix.MPUS.X.UI.Utils.PortalSharingWizard
 
 		public ArrayList Step3RolesToShare { get; set; }
 
-		public ArrayList Step3GropusToShare { get; set; }
+		public ArrayList Step3GroupsToShare { get; set; }
 
 		public bool ConfirmedStep3 { get; set; }
 
