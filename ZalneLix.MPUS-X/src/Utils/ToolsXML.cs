@@ -181,7 +181,7 @@ namespace ZalneLix.MPUS.X.Utils
 		/// <param name="keyName">Nome dos Atributos</param>
 		/// <param name="dataGrid">Grid com os itens marcados</param>
 		/// <returns>String XML</returns>
-		public static string BuildXmlValuesDataGridForChechBox(string rootName, string rowName, string keyName, DataGrid dataGrid)
+		public static string BuildXmlValuesDataGridForCheckBox(string rootName, string rowName, string keyName, DataGrid dataGrid)
 		{
 			System.Text.StringBuilder results = new System.Text.StringBuilder();
 			results.Append("<" + rootName + ">");
