@@ -20,7 +20,7 @@ namespace ZalneLix.MPUS.X.Utils.Tree
 		/// Builds a flat node table for BuildCATreeView: a root with ID -2 and ParentId -1, and one
 		/// child per site under it.
 		/// </summary>
-		public static/*shared*/ DataSet GetPortals()
+		public static DataSet GetPortals()
 		{
 			DataSet ds = new DataSet();
 			DataTable schemaTable = new DataTable("Portals");
@@ -74,7 +74,7 @@ namespace ZalneLix.MPUS.X.Utils.Tree
 		/// Node IDs are kept apart by sign and scale: root -2, area n becomes -10*n, sites keep
 		/// their own non-negative ID. For example area 3 becomes -30.
 		/// </summary>
-		public static/*shared*/ DataSet GetSharedAreas()
+		public static DataSet GetSharedAreas()
 		{
 			DataSet ds = new DataSet();
 			DataTable schemaTable = new DataTable("SharedAreas");
@@ -216,7 +216,7 @@ namespace ZalneLix.MPUS.X.Utils.Tree
 	    /// <param name="pShowCheckBox"></param>
 	    /// <param name="pChecked"></param>
 	    /// <returns></returns>
-		private static/*shared*/ TreeViewNode createNode(string text, string value, string imageurl, bool expanded, bool pShowCheckBox, bool pChecked)
+		private static TreeViewNode createNode(string text, string value, string imageurl, bool expanded, bool pShowCheckBox, bool pChecked)
 	    {
 	        // A node is checked only when its checkbox is shown.
 	        return new TreeViewNode {Text = text, ImageUrl = imageurl, Expanded = expanded, Value = value, ShowCheckBox = pShowCheckBox, Checked = pShowCheckBox & pChecked};
@@ -225,7 +225,7 @@ namespace ZalneLix.MPUS.X.Utils.Tree
 
 
 		/* RECURSIVE METHOD */
-		public static/*shared*/ TreeViewNode FindTreeViewNode(TreeViewNodeCollection nodes, string value)
+		public static TreeViewNode FindTreeViewNode(TreeViewNodeCollection nodes, string value)
 		{
 			TreeViewNode n = null;
 			for (int i = 0; i < nodes.Count; i++)
@@ -250,7 +250,7 @@ namespace ZalneLix.MPUS.X.Utils.Tree
 		/// Adds a third level: the addresses of each site, keyed as -700 times the alias ID, e.g.
 		/// alias 4 becomes -2800.
 		/// </summary>
-		public static/*shared*/ DataSet GetSharedAreasPortalsAndAliases()
+		public static DataSet GetSharedAreasPortalsAndAliases()
 		{
 			PortalAliasController aliasMgr = new PortalAliasController();
 			ZalneLix_MPUS_X_PortalAliasController SAAliases = new ZalneLix_MPUS_X_PortalAliasController();
