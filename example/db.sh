@@ -14,5 +14,5 @@ as_postgres dropdb --if-exists --force "$db" 2>/dev/null
 as_postgres createdb -O mpusx "$db"
 PGPASSWORD=mpusx psql -q -h 127.0.0.1 -U mpusx -d "$db" -v ON_ERROR_STOP=1 \
   -f "$root/stubs/DotNetNuke/Schema/host.sql" \
-  $( [ -f "$root/ZalneLix.MPUS-X.SqlDataProvider/Schema/module.sql" ] && echo -f "$root/ZalneLix.MPUS-X.SqlDataProvider/Schema/module.sql" ) \
+  -f "$root/ZalneLix.MPUS-X.SqlDataProvider/Schema/module.sql" \
   -f "$root/example/seed.sql" >/dev/null
